@@ -1,0 +1,45 @@
+using NpgsqlTypes;
+using System.Xml.Linq;
+using VersionConverter.Tools;
+using Logger = VersionConverter.Tools.Logger;
+
+namespace VersionConverter.Converters.Attendance
+{
+	/// <summary>
+	/// Default shift schedules per department: a plain three-column copy with no renamed columns.
+	/// </summary>
+	public static class UtLinesDep
+	{
+		private const string EntityName = "utLinesDepList";
+		private const string HumanReadableName = "Графики сменности по умолчанию";
+
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "ut_lines_dep",
+			oracleTableName: "ut_lines_dep",
+			pgTableName: "atd.ut_lines_dep",
+			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+			{
+				new ConversionEntity.Field(pgColumnName: "ut_lines_dep_id" , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field(pgColumnName: "depid"           , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field(pgColumnName: "ut_line_id"      , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
+			});
+
+		public static void Export(IEntityExportContext context)
+		{
+			context.LogStartOperation("Экспорт: " + HumanReadableName,
+				Logger.OperationProgressType.Undefined);
+			var element = new XElement(EntityName);
+			// The empty condition selects the whole table.
+			element.Add(ConversionEntity.Select(context.Connection, ""));
+			context.SaveEntity(EntityName, element);
+		}
+		public static void Import(IEntityImportContext context)
+		{
+			context.LogStartOperation("Импорт: " + HumanReadableName,
+				  Logger.OperationProgressType.Undefined);
+			// The target is cleared first, so the import replaces instead of merging.
+			ConversionEntity.Clear(context.Connection);
+			XElement element = context.LoadEntity(EntityName);
+			ConversionEntity.Insert(context.Connection, element.Elements());
+		}
+	}
+}
