@@ -29,6 +29,16 @@ namespace VersionConverter.Tools
 
             }
 
+            public Field(string name)
+                : this(name, NpgsqlDbType.Integer)
+            {
+            }
+
+            public Field(string name, string oracleName)
+                : this(name, oracleName, NpgsqlDbType.Integer)
+            {
+            }
+
             /// <summary>
             /// Only the reader is custom here, and the converter falls back to DefaultConverter.
             /// This differs from the (name, dbType, converter) overload at 62.

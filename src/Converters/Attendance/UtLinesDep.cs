@@ -1,7 +1,7 @@
 using NpgsqlTypes;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Attendance
 {
@@ -13,14 +13,14 @@ namespace VersionConverter.Converters.Attendance
 		private const string EntityName = "utLinesDepList";
 		private const string HumanReadableName = "Графики сменности по умолчанию";
 
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "ut_lines_dep",
-			oracleTableName: "ut_lines_dep",
-			pgTableName: "atd.ut_lines_dep",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity("ut_lines_dep",
+			"ut_lines_dep",
+			"atd.ut_lines_dep",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "ut_lines_dep_id" , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "depid"           , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_line_id"      , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("ut_lines_dep_id" , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("depid"           , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_line_id"      , NpgsqlDbType.Integer),
 			});
 
 		public static void Export(IEntityExportContext context)

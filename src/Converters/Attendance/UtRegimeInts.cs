@@ -1,7 +1,7 @@
 using NpgsqlTypes;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Attendance
 {
@@ -13,21 +13,21 @@ namespace VersionConverter.Converters.Attendance
 		private const string EntityName = "utRegimeIntList";
 		private const string HumanReadableName = "Интервалы рабочего времени";
 
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "ut_regime_ints",
-			oracleTableName: "ut_regime_ints",
-			pgTableName: "atd.ut_regime_ints",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity("ut_regime_ints",
+			"ut_regime_ints",
+			"atd.ut_regime_ints",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "ut_regime_int_id"              , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_regime_id"                  , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_interval_type_id"           , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "is_uptime"                     , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "is_main_uptime"                , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "dbegin"                        , pgDbType: NpgsqlDbType.Varchar , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "dend"                          , pgDbType: NpgsqlDbType.Varchar , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "is_late"                       , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "is_away"                       , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "n_int"                         , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("ut_regime_int_id"              , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_regime_id"                  , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_interval_type_id"           , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("is_uptime"                     , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("is_main_uptime"                , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("dbegin"                        , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("dend"                          , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("is_late"                       , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("is_away"                       , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("n_int"                         , NpgsqlDbType.Smallint),
 			});
 
 		public static void Export(IEntityExportContext context)

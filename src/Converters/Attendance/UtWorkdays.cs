@@ -3,7 +3,7 @@ using Oracle.ManagedDataAccess.Client;
 using System.Xml;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Attendance
 {
@@ -17,21 +17,21 @@ namespace VersionConverter.Converters.Attendance
 		private const string HumanReadableName = "Табель учёта рабочих дней";
 		private const string ConversionEntityName = "ut_workdays";
 
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: ConversionEntityName,
-			oracleTableName: "ut_workdays",
-			pgTableName: "atd.ut_workdays",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(ConversionEntityName,
+			"ut_workdays",
+			"atd.ut_workdays",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "ut_workday_id"    , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_regime_id"     , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "day1"              , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "wdt_code"          , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "descr"             , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "voffset"           , oracleColumnName: "OFFSET"    , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "mr_id"             , pgDbType: NpgsqlDbType.Integer    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "personid"          , pgDbType: NpgsqlDbType.Integer    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "worked_time"       , pgDbType: NpgsqlDbType.Varchar    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "smena"             , pgDbType: NpgsqlDbType.Varchar    , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("ut_workday_id"    , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_regime_id"     , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("day1"              , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("wdt_code"          , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("descr"             , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("voffset"           , "OFFSET"    , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("mr_id"             , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("personid"          , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("worked_time"       , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("smena"             , NpgsqlDbType.Varchar),
 			});
 
 		public static void Export(IEntityExportContext context)

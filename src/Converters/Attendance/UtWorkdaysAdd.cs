@@ -1,7 +1,7 @@
 using NpgsqlTypes;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Attendance
 {
@@ -17,36 +17,36 @@ namespace VersionConverter.Converters.Attendance
 		/// <summary>
 		/// All columns share their name in both databases, since no Oracle column name is given.
 		/// </summary>
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "ut_workdays_add",
-			oracleTableName: "ut_workdays_add",
-			pgTableName: "atd.ut_workdays_add",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity("ut_workdays_add",
+			"ut_workdays_add",
+			"atd.ut_workdays_add",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "ut_wd_add_id"               , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_regime_id"               , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "day1"                            , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "gap_after"                  , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "wdt_code"                   , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "descr"                      , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "time_to_add"                , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "sv1_time"                   , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "sv2_time"                   , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ev_time"                    , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "holiday_time"               , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "night_time"                 , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "mr_id"                      , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "personid"                   , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "imanual_time_edit"          , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "worked_time"                , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "smena"                      , pgDbType: NpgsqlDbType.Varchar      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_direction_documentid"    , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ut_foundation_documentid"   , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "is_manual"                  , pgDbType: NpgsqlDbType.Smallint     , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "datetime_last_update"       , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "datetime_insert"            , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "oper_date"                       , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operno_last_update"         , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operno_insert"              , pgDbType: NpgsqlDbType.Integer      , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("ut_wd_add_id"               , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_regime_id"               , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("day1"                            , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("gap_after"                  , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("wdt_code"                   , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("descr"                      , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("time_to_add"                , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("sv1_time"                   , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("sv2_time"                   , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("ev_time"                    , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("holiday_time"               , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("night_time"                 , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("mr_id"                      , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("personid"                   , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("imanual_time_edit"          , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("worked_time"                , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("smena"                      , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("ut_direction_documentid"    , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ut_foundation_documentid"   , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("is_manual"                  , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("datetime_last_update"       , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("datetime_insert"            , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("oper_date"                       , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("operno_last_update"         , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("operno_insert"              , NpgsqlDbType.Integer),
 			});
 
 		public static void Export(IEntityExportContext context)

@@ -2,7 +2,7 @@ using NpgsqlTypes;
 using Oracle.ManagedDataAccess.Client;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Audit
 {
@@ -15,21 +15,21 @@ namespace VersionConverter.Converters.Audit
 		private const string EntityName = "alarmReasonHistoryList";
 		private const string HumanReadableName = "История причин тревожных событий";
 
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "alarm_reason_history",
-			oracleTableName: "alarm_reason_history",
-			pgTableName: "audit.alarm_reason_history",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity("alarm_reason_history",
+			"alarm_reason_history",
+			"audit.alarm_reason_history",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "id"                          , pgDbType: NpgsqlDbType.Integer        , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "text"                        , pgDbType: NpgsqlDbType.Varchar        , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ver_startdate"               , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ver_enddate"                 , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "rec_version"                 , pgDbType: NpgsqlDbType.Integer        , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operno"                      , pgDbType: NpgsqlDbType.Integer        , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "opertype"                    , pgDbType: NpgsqlDbType.Smallint       , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operation_mode"              , pgDbType: NpgsqlDbType.Smallint       , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "oper_ip_address"             , pgDbType: NpgsqlDbType.Varchar        , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "create_date"                 , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("id"                          , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("text"                        , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("ver_startdate"               , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("ver_enddate"                 , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("rec_version"                 , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("operno"                      , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("opertype"                    , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("operation_mode"              , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("oper_ip_address"             , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("create_date"                 , NpgsqlDbType.TimestampTZ),
 			});
 
 		public static void Export(IEntityExportContext context)

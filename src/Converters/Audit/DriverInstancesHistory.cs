@@ -2,7 +2,7 @@ using NpgsqlTypes;
 using Oracle.ManagedDataAccess.Client;
 using System.Xml.Linq;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Tools.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Audit
 {
@@ -19,23 +19,23 @@ namespace VersionConverter.Converters.Audit
 		/// Fields without an Oracle column name share the PostgreSQL name; DEVICEPORTNO,
 		/// SOCKETPORT, DEVICENAME and DRIVERNO are renamed on the way across.
 		/// </summary>
-		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(tableName: "driver_instances_history",
-			oracleTableName: "DEVICES_HISTORY",
-			pgTableName: "audit.driver_instances_history",
-			fields: new System.Collections.Generic.List<ConversionEntity.Field>
+		private static readonly ConversionEntity ConversionEntity = new ConversionEntity("driver_instances_history",
+			"DEVICES_HISTORY",
+			"audit.driver_instances_history",
+			new System.Collections.Generic.List<ConversionEntity.Field>
 			{
-				new ConversionEntity.Field(pgColumnName: "driver_instance_id"                       , oracleColumnName: "DEVICEPORTNO"     , pgDbType: NpgsqlDbType.Integer  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "driver_host_id"                           , oracleColumnName: "SOCKETPORT"       , pgDbType: NpgsqlDbType.Integer  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "name"                                     , oracleColumnName: "DEVICENAME"       , pgDbType: NpgsqlDbType.Varchar  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "driver_type_id"                           , oracleColumnName: "DRIVERNO"         , pgDbType: NpgsqlDbType.Integer  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ver_startdate"                                                                   , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "ver_enddate"                                                                     , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "rec_version"                                                                     , pgDbType: NpgsqlDbType.Integer  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operno"                                                                          , pgDbType: NpgsqlDbType.Integer  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "opertype"                                                                        , pgDbType: NpgsqlDbType.Smallint , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "operation_mode"                                                                  , pgDbType: NpgsqlDbType.Smallint , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "oper_ip_address"                                                                 , pgDbType: NpgsqlDbType.Varchar  , type: ConversionEntity.Field.FieldTypes.Normal),
-				new ConversionEntity.Field(pgColumnName: "create_date"                                                                     , pgDbType: NpgsqlDbType.TimestampTZ    , type: ConversionEntity.Field.FieldTypes.Normal),
+				new ConversionEntity.Field("driver_instance_id"                       , "DEVICEPORTNO"     , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("driver_host_id"                           , "SOCKETPORT"       , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("name"                                     , "DEVICENAME"       , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("driver_type_id"                           , "DRIVERNO"         , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("ver_startdate"                                                                   , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("ver_enddate"                                                                     , NpgsqlDbType.TimestampTZ),
+				new ConversionEntity.Field("rec_version"                                                                     , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("operno"                                                                          , NpgsqlDbType.Integer),
+				new ConversionEntity.Field("opertype"                                                                        , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("operation_mode"                                                                  , NpgsqlDbType.Smallint),
+				new ConversionEntity.Field("oper_ip_address"                                                                 , NpgsqlDbType.Varchar),
+				new ConversionEntity.Field("create_date"                                                                     , NpgsqlDbType.TimestampTZ),
 			});
 
 		public static void Export(IEntityExportContext context)

@@ -15,38 +15,37 @@ namespace VersionConverter.Converters.Audit {
     public static class PassHistory {
         private static readonly ConversionEntity ConversionEntity =
             new ConversionEntity(
-            postgreSchemaTableName: "pass_history",
-            oracleTableName: "pass_history",
-            postgreTableName: "audit.pass_history",
-            fields:
-                new List<ConversionEntity.Field>() {
-                    new ConversionEntity.Field(field: "passid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "accesslevel", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "passkindid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "cardid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "personid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "pincode", postgreFieldType: NpgsqlDbType.Varchar),
-                    new ConversionEntity.Field(field: "passtype", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "cardstatus", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "visitgoalid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "print_count", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "export_count", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "confirmperson", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "blockedid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "blockeddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "unblockeddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "returnreasonid", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "returndate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "ver_startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "ver_enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                    new ConversionEntity.Field(field: "rec_version", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "operno", postgreFieldType: NpgsqlDbType.Integer),
-                    new ConversionEntity.Field(field: "opertype", postgreFieldType: NpgsqlDbType.Smallint),
-                    new ConversionEntity.Field(field: "operation_mode", postgreFieldType: NpgsqlDbType.Smallint),
-                    new ConversionEntity.Field(field: "oper_ip_address", postgreFieldType: NpgsqlDbType.Varchar),
-                    new ConversionEntity.Field(field: "create_date", postgreFieldType: NpgsqlDbType.TimestampTZ),
+            "pass_history",
+            "pass_history",
+            "audit.pass_history",
+            new List<ConversionEntity.Field>() {
+                    new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("accesslevel", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("passkindid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("cardid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("personid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("pincode", NpgsqlDbType.Varchar),
+                    new ConversionEntity.Field("passtype", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("cardstatus", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("startdate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("enddate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("visitgoalid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("print_count", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("export_count", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("confirmperson", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("blockedid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("blockeddate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("unblockeddate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("returnreasonid", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("returndate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("ver_startdate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("ver_enddate", NpgsqlDbType.TimestampTZ),
+                    new ConversionEntity.Field("rec_version", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("operno", NpgsqlDbType.Integer),
+                    new ConversionEntity.Field("opertype", NpgsqlDbType.Smallint),
+                    new ConversionEntity.Field("operation_mode", NpgsqlDbType.Smallint),
+                    new ConversionEntity.Field("oper_ip_address", NpgsqlDbType.Varchar),
+                    new ConversionEntity.Field("create_date", NpgsqlDbType.TimestampTZ),
                 });
 
         private const string EntityName = "passHistoryList";
@@ -195,26 +194,25 @@ namespace VersionConverter.Converters.Audit {
         /// </summary>
         private static readonly ConversionEntity ConversionEntity =
             new ConversionEntity(
-                postgreSchemaTableName: "operators_history",
-                oracleTableName: "OPERS_HISTORY",
-                postgreTableName: "audit.operators_history",
-                fields:
-                    new List<ConversionEntity.Field>() {
-                        new ConversionEntity.Field(field: "operator_id", oracleFieldName: "OPERNO", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "operator_role_id", oracleFieldName: "PROFILENAME" , postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "name", oracleFieldName: "OPERNAME", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "person_id", oracleFieldName: "PERSONID", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "is_active", oracleFieldName: "ISACTIVE", postgreFieldType: NpgsqlDbType.Boolean),
-                        new ConversionEntity.Field(field: "can_confirm_request", oracleFieldName: "CANCONFIRMREQUESTS", postgreFieldType: NpgsqlDbType.Boolean),
+                "operators_history",
+                "OPERS_HISTORY",
+                "audit.operators_history",
+                new List<ConversionEntity.Field>() {
+                        new ConversionEntity.Field("operator_id", "OPERNO", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("operator_role_id", "PROFILENAME" , NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("name", "OPERNAME", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("person_id", "PERSONID", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("is_active", "ISACTIVE", NpgsqlDbType.Boolean),
+                        new ConversionEntity.Field("can_confirm_request", "CANCONFIRMREQUESTS", NpgsqlDbType.Boolean),
 
-                        new ConversionEntity.Field(field: "ver_startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "ver_enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "rec_version", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "operno", oracleFieldName: "OPERNO_HISTORY", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "opertype", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "operation_mode", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "oper_ip_address", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "create_date", postgreFieldType: NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("ver_startdate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("ver_enddate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("rec_version", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("operno", "OPERNO_HISTORY", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("opertype", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("operation_mode", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("oper_ip_address", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("create_date", NpgsqlDbType.TimestampTZ),
                     });
 
         private const string EntityName = "operatorsHistoryList";
@@ -311,21 +309,20 @@ namespace VersionConverter.Converters.Audit {
     public static class DriverHostsHistory {
         private static readonly ConversionEntity ConversionEntity =
             new ConversionEntity(
-                postgreSchemaTableName: "driver_hosts_history",
-                oracleTableName: "NET_HISTORY",
-                postgreTableName: "audit.driver_hosts_history",
-                fields:
-                    new List<ConversionEntity.Field>() {
-                        new ConversionEntity.Field(field: "driver_host_id", oracleFieldName: "SOCKETPORT", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "name", oracleFieldName: "COMPNAME", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "ver_startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "ver_enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "rec_version", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "operno", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "opertype", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "operation_mode", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "oper_ip_address", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "create_date", postgreFieldType: NpgsqlDbType.TimestampTZ),
+                "driver_hosts_history",
+                "NET_HISTORY",
+                "audit.driver_hosts_history",
+                new List<ConversionEntity.Field>() {
+                        new ConversionEntity.Field("driver_host_id", "SOCKETPORT", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("name", "COMPNAME", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("ver_startdate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("ver_enddate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("rec_version", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("operno", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("opertype", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("operation_mode", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("oper_ip_address", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("create_date", NpgsqlDbType.TimestampTZ),
                     });
 
         private const string EntityName = "driverHostsHistoryList";
@@ -406,32 +403,31 @@ namespace VersionConverter.Converters.Audit {
     public static class CarPassHistory {
         private static readonly ConversionEntity ConversionEntity =
             new ConversionEntity(
-                postgreSchemaTableName: "car_pass_history",
-                oracleTableName: "car_pass_history",
-                postgreTableName: "audit.car_pass_history",
-                fields:
-                    new List<ConversionEntity.Field>() {
-                        new ConversionEntity.Field(field: "cp_id", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "passid", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "date_create", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "order_num", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "status", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "pass_num", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "date_give", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "date_return", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "cars_id_1", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "cars_id_2", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "cars_id_3", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "ver_startdate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "ver_enddate", postgreFieldType: NpgsqlDbType.TimestampTZ),
-                        new ConversionEntity.Field(field: "rec_version", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "operno", postgreFieldType: NpgsqlDbType.Integer),
-                        new ConversionEntity.Field(field: "opertype", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "operation_mode", postgreFieldType: NpgsqlDbType.Smallint),
-                        new ConversionEntity.Field(field: "oper_ip_address", postgreFieldType: NpgsqlDbType.Varchar),
-                        new ConversionEntity.Field(field: "create_date", postgreFieldType: NpgsqlDbType.TimestampTZ),
+                "car_pass_history",
+                "car_pass_history",
+                "audit.car_pass_history",
+                new List<ConversionEntity.Field>() {
+                        new ConversionEntity.Field("cp_id", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("date_create", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("order_num", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("status", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("pass_num", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("date_give", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("date_return", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("startdate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("enddate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("cars_id_1", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("cars_id_2", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("cars_id_3", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("ver_startdate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("ver_enddate", NpgsqlDbType.TimestampTZ),
+                        new ConversionEntity.Field("rec_version", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("operno", NpgsqlDbType.Integer),
+                        new ConversionEntity.Field("opertype", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("operation_mode", NpgsqlDbType.Smallint),
+                        new ConversionEntity.Field("oper_ip_address", NpgsqlDbType.Varchar),
+                        new ConversionEntity.Field("create_date", NpgsqlDbType.TimestampTZ),
                     });
 
         private const string EntityName = "carPassHistoryList";

@@ -15,10 +15,10 @@ namespace VersionConverter.Converters.Devices
 		private const string HumanReadableName = "Типы групп устройств";
 
 		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-			sourceTable: "device_group_types",
-			destinationTable: "SUBDEVGROUP_TYPE",
-			destinationSchema: "driver.device_group_types",
-			fields: new List<ConversionEntity.Field>
+			"device_group_types",
+			"SUBDEVGROUP_TYPE",
+			"driver.device_group_types",
+			new List<ConversionEntity.Field>
 				{
 					new ConversionEntity.Field("device_group_type_id", "GROUPTYPEID", NpgsqlDbType.Integer),
 					new ConversionEntity.Field("driver_type_id", "DRIVERNO", NpgsqlDbType.Integer),

@@ -15,10 +15,10 @@ namespace VersionConverter.Converters.Devices
 		private const string HumanReadableName = "Контекстные меню устройств";
 
 		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-			sourceTable: "device_menu",
-			destinationTable: "DEVICEMENUDEFINITION d join SCACTION sc ON D.ACTIONID = SC.ACTIONNO",
-			destinationSchema: "driver.device_menu",
-			fields: new List<ConversionEntity.Field>
+			"device_menu",
+			"DEVICEMENUDEFINITION d join SCACTION sc ON D.ACTIONID = SC.ACTIONNO",
+			"driver.device_menu",
+			new List<ConversionEntity.Field>
 				{
 					new ConversionEntity.Field("device_menu_id", "d.DEFINITIONID", NpgsqlDbType.Integer),
 					new ConversionEntity.Field("driver_type_id", "d.DRIVERID", NpgsqlDbType.Integer),

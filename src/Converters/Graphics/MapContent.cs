@@ -15,10 +15,10 @@ namespace VersionConverter.Converters.Graphics
 		private const string HumanReadableName = "Изображения планов";
 
 		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-			sourceTable: "map_content",
-			destinationTable: "map_content",
-			destinationSchema: "graphics.map_content",
-			fields: new List<ConversionEntity.Field>
+			"map_content",
+			"map_content",
+			"graphics.map_content",
+			new List<ConversionEntity.Field>
 				{
 					new ConversionEntity.Field("map_content_id", NpgsqlDbType.Integer),
 					new ConversionEntity.Field("name", NpgsqlDbType.Varchar),

@@ -20,10 +20,10 @@ namespace VersionConverter.Converters.Graphics
 		/// Fields without one must carry the same name on both sides.
 		/// </summary>
 		private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-			sourceTable: "map_devices",
-			destinationTable: "map_devices",
-			destinationSchema: "graphics.map_devices",
-			fields: new List<ConversionEntity.Field>
+			"map_devices",
+			"map_devices",
+			"graphics.map_devices",
+			new List<ConversionEntity.Field>
 				{
 					new ConversionEntity.Field("map_device_id", "MDEV_ID", NpgsqlDbType.Integer),
 					new ConversionEntity.Field("map_id", "MAP_ID", NpgsqlDbType.Integer),

@@ -28,17 +28,17 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "bio_person",
-            targetTable: "bio_person",
-            conversionTable: "staff.bio_person",
-            fields: new List<ConversionEntity.Field>
+            "bio_person",
+            "bio_person",
+            "staff.bio_person",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"bio_index_id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"template", typeTransfered:NpgsqlDbType.Bytea),
-                new ConversionEntity.Field(targetField:"bio_person_id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"duress", typeTransfered:NpgsqlDbType.Smallint),
-                new ConversionEntity.Field(targetField:"bio_index_comment", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"personid", typeTransfered:NpgsqlDbType.Integer)
+                new ConversionEntity.Field("bio_index_id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("template", NpgsqlDbType.Bytea),
+                new ConversionEntity.Field("bio_person_id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("duress", NpgsqlDbType.Smallint),
+                new ConversionEntity.Field("bio_index_comment", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("personid", NpgsqlDbType.Integer)
             }
         );
         /// <summary>

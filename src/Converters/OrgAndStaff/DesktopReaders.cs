@@ -29,16 +29,16 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "desktop_readers",
-            targetTable: "desktop_readers",
-            conversionTable: "staff.desktop_readers",
-            fields: new List<ConversionEntity.Field>
+            "desktop_readers",
+            "desktop_readers",
+            "staff.desktop_readers",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"libname", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"description", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"displayname", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"connection_type", typeTransfered:NpgsqlDbType.Integer),
+                new ConversionEntity.Field("id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("libname", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("description", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("displayname", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("connection_type", NpgsqlDbType.Integer),
             }
         );
         /// <summary>

@@ -29,14 +29,14 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "dictattr",
-            targetTable: "dictattr",
-            conversionTable: "staff.dictattr",
-            fields: new List<ConversionEntity.Field>
+            "dictattr",
+            "dictattr",
+            "staff.dictattr",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"corporate_code", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"attribname", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"attributeid", typeTransfered:NpgsqlDbType.Integer),
+                new ConversionEntity.Field("corporate_code", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("attribname", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("attributeid", NpgsqlDbType.Integer),
             }
         );
         /// <summary>

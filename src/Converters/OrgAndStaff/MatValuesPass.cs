@@ -29,27 +29,27 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "mat_values_pass",
-            targetTable: "mat_values_pass",
-            conversionTable: "staff.mat_values_pass",
-            fields: new List<ConversionEntity.Field>
+            "mat_values_pass",
+            "mat_values_pass",
+            "staff.mat_values_pass",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"vp_id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"date_give", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"org_dictvalid", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"date_return", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"enddate", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"startdate", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"status", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"to_export", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"to_import", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"add_person_id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"mat_person_id", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"date_confirm", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"date_create", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"pass_num", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"passid", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"operno", typeTransfered:NpgsqlDbType.Integer),
+                new ConversionEntity.Field("vp_id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("date_give", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("org_dictvalid", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("date_return", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("enddate", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("startdate", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("status", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("to_export", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("to_import", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("add_person_id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("mat_person_id", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("date_confirm", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("date_create", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("pass_num", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("operno", NpgsqlDbType.Integer),
             }
         );
         /// <summary>

@@ -28,24 +28,24 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "mifarehistory",
-            targetTable: "mifarehistory",
-            conversionTable: "staff.mifarehistory",
-            fields: new List<ConversionEntity.Field>
+            "mifarehistory",
+            "mifarehistory",
+            "staff.mifarehistory",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"mifareid", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"personid", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"startdate", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"enddate", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"userkeya", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"userkeyb", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"serialno", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"maincard", typeTransfered:NpgsqlDbType.Smallint),
-                new ConversionEntity.Field(targetField:"extparams", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"sectorno", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"blockno", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"typecard", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"cardno", typeTransfered:NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("mifareid", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("personid", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("startdate", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("enddate", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("userkeya", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("userkeyb", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("serialno", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("maincard", NpgsqlDbType.Smallint),
+                new ConversionEntity.Field("extparams", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("sectorno", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("blockno", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("typecard", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("cardno", NpgsqlDbType.Varchar),
             }
         );
         /// <summary>

@@ -29,14 +29,14 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "pacclev",
-            targetTable: "pacclev p join SUBDEVID s ON p.subdeviceno = s.SDN",
-            conversionTable: "staff.pacclev",
-            fields: new List<ConversionEntity.Field>
+            "pacclev",
+            "pacclev p join SUBDEVID s ON p.subdeviceno = s.SDN",
+            "staff.pacclev",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"blockno", sourceField:"p.blockno", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"accesslevel", sourceField:"p.accesslevel", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"subdeviceno", sourceField:"p.subdeviceno", typeTransfered:NpgsqlDbType.Integer),
+                new ConversionEntity.Field("blockno", "p.blockno", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("accesslevel", "p.accesslevel", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("subdeviceno", "p.subdeviceno", NpgsqlDbType.Integer),
             }
         );
         /// <summary>

@@ -29,17 +29,17 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "pass_approving_records",
-            targetTable: "PASS_APPROVING_STATUS",
-            conversionTable: "webpers.pass_approving_records",
-            fields: new List<ConversionEntity.Field>
+            "pass_approving_records",
+            "PASS_APPROVING_STATUS",
+            "webpers.pass_approving_records",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"recordtime", typeTransfered:NpgsqlDbType.TimestampTZ),
-                new ConversionEntity.Field(targetField:"operator_id", sourceField: "OPERNO", typeTransfered:NpgsqlDbType.Integer, conversionField:"operator_id"),
-                new ConversionEntity.Field(targetField:"pass_approving_record_id", sourceField: "ID", typeTransfered:NpgsqlDbType.Integer, conversionField:"pass_approving_record_id"),
-                new ConversionEntity.Field(targetField:"status", typeTransfered:NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(targetField:"passid", typeTransfered:NpgsqlDbType.Integer),
-                new ConversionEntity.Field(targetField:"comments", typeTransfered:NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("recordtime", NpgsqlDbType.TimestampTZ),
+                new ConversionEntity.Field("operator_id", "OPERNO", NpgsqlDbType.Integer, "operator_id"),
+                new ConversionEntity.Field("pass_approving_record_id", "ID", NpgsqlDbType.Integer, "pass_approving_record_id"),
+                new ConversionEntity.Field("status", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("comments", NpgsqlDbType.Varchar),
             }
         );
         /// <summary>

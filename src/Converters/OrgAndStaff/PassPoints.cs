@@ -29,14 +29,14 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "pass_points",
-            targetTable: "DZDEF",
-            conversionTable: "staff.pass_points",
-            fields: new List<ConversionEntity.Field>
+            "pass_points",
+            "DZDEF",
+            "staff.pass_points",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"device_id", sourceField: "DOORNO", typeTransfered:NpgsqlDbType.Integer, conversionField:"device_id"),
-                new ConversionEntity.Field(targetField:"control_area_id", sourceField: "DOORZONENO", typeTransfered:NpgsqlDbType.Integer, conversionField:"control_area_id"),
-                new ConversionEntity.Field(targetField:"incoming", sourceField: "INPUT", typeTransfered:NpgsqlDbType.Boolean, conversionField:"incoming"),
+                new ConversionEntity.Field("device_id", "DOORNO", NpgsqlDbType.Integer, "device_id"),
+                new ConversionEntity.Field("control_area_id", "DOORZONENO", NpgsqlDbType.Integer, "control_area_id"),
+                new ConversionEntity.Field("incoming", "INPUT", NpgsqlDbType.Boolean, "incoming"),
             }
         );
         /// <summary>

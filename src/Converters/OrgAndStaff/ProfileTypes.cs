@@ -29,17 +29,17 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "profile_types",
-            targetTable: "profile_type",
-            conversionTable: "staff.profile_types",
-            fields: new List<ConversionEntity.Field>
+            "profile_types",
+            "profile_type",
+            "staff.profile_types",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"internal_id", sourceField: "PT_DRIVERINTERNAL_ID", typeTransfered:NpgsqlDbType.Integer, conversionField:"internal_id"),
-                new ConversionEntity.Field(targetField:"driver_type_id", sourceField: "PT_DRIVERID", typeTransfered:NpgsqlDbType.Integer, conversionField:"driver_type_id"),
-                new ConversionEntity.Field(targetField:"staff_profile_type_id", sourceField: "PT_ID", typeTransfered:NpgsqlDbType.Integer, conversionField:"staff_profile_type_id"),
-                new ConversionEntity.Field(targetField:"name", sourceField: "PT_NAME", typeTransfered:NpgsqlDbType.Varchar, conversionField:"name"),
-                new ConversionEntity.Field(targetField:"is_not_null", sourceField: "IS_NOT_NULL", typeTransfered:NpgsqlDbType.Boolean, conversionField:"is_not_null"),
-                new ConversionEntity.Field(targetField:"pass_link_type", sourceField: "PT_PASS_LINK_TYPE", typeTransfered:NpgsqlDbType.Integer, conversionField:"pass_link_type")
+                new ConversionEntity.Field("internal_id", "PT_DRIVERINTERNAL_ID", NpgsqlDbType.Integer, "internal_id"),
+                new ConversionEntity.Field("driver_type_id", "PT_DRIVERID", NpgsqlDbType.Integer, "driver_type_id"),
+                new ConversionEntity.Field("staff_profile_type_id", "PT_ID", NpgsqlDbType.Integer, "staff_profile_type_id"),
+                new ConversionEntity.Field("name", "PT_NAME", NpgsqlDbType.Varchar, "name"),
+                new ConversionEntity.Field("is_not_null", "IS_NOT_NULL", NpgsqlDbType.Boolean, "is_not_null"),
+                new ConversionEntity.Field("pass_link_type", "PT_PASS_LINK_TYPE", NpgsqlDbType.Integer, "pass_link_type")
             }
         );
         /// <summary>

@@ -29,17 +29,17 @@ namespace VersionConverter.Converters.OrgAndStaff
         /// Конвеертируемый объект
         /// </summary>
         static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            sourceTable: "profiles",
-            targetTable: "PROFILE",
-            conversionTable: "staff.profiles",
-            fields: new List<ConversionEntity.Field>
+            "profiles",
+            "PROFILE",
+            "staff.profiles",
+            new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(targetField:"staff_profile_type_id", sourceField: "PRF_PROFILETYPE", typeTransfered:NpgsqlDbType.Integer, conversionField:"staff_profile_type_id"),
-                new ConversionEntity.Field(targetField:"name", sourceField: "PRF_NAME", typeTransfered:NpgsqlDbType.Varchar, conversionField:"name"),
-                new ConversionEntity.Field(targetField:"description", sourceField: "PRF_DESCRIPTION", typeTransfered:NpgsqlDbType.Varchar, conversionField:"description"),
-                new ConversionEntity.Field(targetField:"predifined", sourceField: "PRF_PREDIFINED", typeTransfered:NpgsqlDbType.Boolean, conversionField:"predifined"),
-                new ConversionEntity.Field(targetField:"specific_params", sourceField: "PRF_SPECIFICPARAMS", typeTransfered:NpgsqlDbType.Text, conversionField:"specific_params"),
-                new ConversionEntity.Field(targetField:"staff_profile_id", sourceField: "PRF_ID", typeTransfered:NpgsqlDbType.Integer, conversionField:"staff_profile_id"),
+                new ConversionEntity.Field("staff_profile_type_id", "PRF_PROFILETYPE", NpgsqlDbType.Integer, "staff_profile_type_id"),
+                new ConversionEntity.Field("name", "PRF_NAME", NpgsqlDbType.Varchar, "name"),
+                new ConversionEntity.Field("description", "PRF_DESCRIPTION", NpgsqlDbType.Varchar, "description"),
+                new ConversionEntity.Field("predifined", "PRF_PREDIFINED", NpgsqlDbType.Boolean, "predifined"),
+                new ConversionEntity.Field("specific_params", "PRF_SPECIFICPARAMS", NpgsqlDbType.Text, "specific_params"),
+                new ConversionEntity.Field("staff_profile_id", "PRF_ID", NpgsqlDbType.Integer, "staff_profile_id"),
             }
         );
         /// <summary>

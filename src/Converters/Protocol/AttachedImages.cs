@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using NpgsqlTypes;
-using VersionConverter.Common;
-using VersionConverter.Common.Constants;
-using VersionConverter.Converters.Tools;
-using VersionConverter.Converters.Utility;
-using VersionConverter.Exchange;
 using VersionConverter.Tools;
 using Field = VersionConverter.Tools.ConversionEntity.Field;
-using Logger = VersionConverter.Exchange.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Protocol
 {

@@ -20,13 +20,13 @@ namespace VersionConverter.Converters.Reports
         /// the reports tables apart from the script ones.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "rpttasks_accepts",
-            view: "rpttasks_accepts",
-            seqName: "reports.rpttasks_accepts",
+            "rpttasks_accepts",
+            "rpttasks_accepts",
+            "reports.rpttasks_accepts",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "task_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "mailto", toType: NpgsqlTypes.NpgsqlDbType.Varchar)
+                new ConversionEntity.Field("task_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("mailto", NpgsqlTypes.NpgsqlDbType.Varchar)
             });
 
         public static void Export(IEntityExportContext context)
@@ -65,18 +65,18 @@ namespace VersionConverter.Converters.Reports
         /// point at reports.bmsgview in PostgreSQL.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "rpttemplates",
-            view: "rpttemplates",
-            seqName: "reports.rpttemplates",
+            "rpttemplates",
+            "rpttemplates",
+            "reports.rpttemplates",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "template_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "viewname", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "screenshot", toType: NpgsqlTypes.NpgsqlDbType.Bytea),
-                new ConversionEntity.Field(name: "sql", toType: NpgsqlTypes.NpgsqlDbType.Varchar, xToDb: s => s.Replace("tables", "reports.bmsgview")),
-                new ConversionEntity.Field(name: "sqlempty", toType: NpgsqlTypes.NpgsqlDbType.Varchar, xToDb: s => s.Replace("BMSGREPORT", "reports.bmsgview")),
-                new ConversionEntity.Field(name: "viewalias", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "template", toType: NpgsqlTypes.NpgsqlDbType.Bytea)
+                new ConversionEntity.Field("template_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("viewname", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("screenshot", NpgsqlTypes.NpgsqlDbType.Bytea),
+                new ConversionEntity.Field("sql", NpgsqlTypes.NpgsqlDbType.Varchar, s => s.Replace("tables", "reports.bmsgview")),
+                new ConversionEntity.Field("sqlempty", NpgsqlTypes.NpgsqlDbType.Varchar, s => s.Replace("BMSGREPORT", "reports.bmsgview")),
+                new ConversionEntity.Field("viewalias", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("template", NpgsqlTypes.NpgsqlDbType.Bytea)
             });
 
         public static void Export(IEntityExportContext context)
@@ -114,14 +114,14 @@ namespace VersionConverter.Converters.Reports
         /// itype is narrowed to Smallint. Values outside the 16-bit range fail on insert.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "rptusers2",
-            view: "rptusers2",
-            seqName: "reports.rptusers2",
+            "rptusers2",
+            "rptusers2",
+            "reports.rptusers2",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "rpt_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "user_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "itype", toType: NpgsqlTypes.NpgsqlDbType.Smallint)
+                new ConversionEntity.Field("rpt_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("user_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("itype", NpgsqlTypes.NpgsqlDbType.Smallint)
             });
 
         public static void Export(IEntityExportContext context)
@@ -160,29 +160,29 @@ namespace VersionConverter.Converters.Reports
         /// need their XML text in a form that the ConversionEntity mapping can parse.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "rpttasks",
-            view: "rpttasks",
-            seqName: "reports.rpttasks",
+            "rpttasks",
+            "rpttasks",
+            "reports.rpttasks",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "rpt_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "task_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "task_name", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "compname", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "comp_ip", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "task_account", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "task_password", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "out_name", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "out_format", toType: NpgsqlTypes.NpgsqlDbType.Smallint),
-                new ConversionEntity.Field(name: "out_path", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "form_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_history", toType: NpgsqlTypes.NpgsqlDbType.Smallint),
-                new ConversionEntity.Field(name: "exportmail", toType: NpgsqlTypes.NpgsqlDbType.Bytea),
-                new ConversionEntity.Field(name: "is_mail", toType: NpgsqlTypes.NpgsqlDbType.Smallint),
-                new ConversionEntity.Field(name: "mail_from", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "mail_from_password", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "mail_smtp_host", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "mail_msg_body", toType: NpgsqlTypes.NpgsqlDbType.Varchar)
+                new ConversionEntity.Field("rpt_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("task_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("task_name", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("compname", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("comp_ip", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("task_account", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("task_password", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("out_name", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("out_format", NpgsqlTypes.NpgsqlDbType.Smallint),
+                new ConversionEntity.Field("out_path", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("form_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_history", NpgsqlTypes.NpgsqlDbType.Smallint),
+                new ConversionEntity.Field("exportmail", NpgsqlTypes.NpgsqlDbType.Bytea),
+                new ConversionEntity.Field("is_mail", NpgsqlTypes.NpgsqlDbType.Smallint),
+                new ConversionEntity.Field("mail_from", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("mail_from_password", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("mail_smtp_host", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("mail_msg_body", NpgsqlTypes.NpgsqlDbType.Varchar)
             });
 
         public static void Export(IEntityExportContext context)
@@ -221,13 +221,13 @@ namespace VersionConverter.Converters.Reports
         /// export and import.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "mail_mlists",
-            view: "mail_mlists",
-            seqName: "reports.mail_mlists",
+            "mail_mlists",
+            "mail_mlists",
+            "reports.mail_mlists",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "ml_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "ml_name", toType: NpgsqlTypes.NpgsqlDbType.Varchar)
+                new ConversionEntity.Field("ml_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("ml_name", NpgsqlTypes.NpgsqlDbType.Varchar)
             });
 
         public static void Export(IEntityExportContext context)
@@ -271,46 +271,46 @@ namespace VersionConverter.Converters.Reports
         private const string ConversionEntityName = "rpt";
 
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "rpt",
-            view: "rpt",
-            seqName: "reports.rpt",
+            "rpt",
+            "rpt",
+            "reports.rpt",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "rpt_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "parent_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "group_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "rpt_name", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "criteria", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "objects", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "events", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "personal", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "computers", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "users", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "tableview", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "tablefilter", toType: NpgsqlTypes.NpgsqlDbType.Bytea),
-                new ConversionEntity.Field(name: "preview", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "screenshot", toType: NpgsqlTypes.NpgsqlDbType.Bytea),
-                new ConversionEntity.Field(name: "fixedperiod", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "datetime1", toType: NpgsqlTypes.NpgsqlDbType.Timestamp),
-                new ConversionEntity.Field(name: "datetime2", toType: NpgsqlTypes.NpgsqlDbType.Timestamp),
-                new ConversionEntity.Field(name: "period_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "template_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "preset_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "sort_name", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "defaultrpt", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "privlevel", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "addfields", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "description", toType: NpgsqlTypes.NpgsqlDbType.Varchar),
-                new ConversionEntity.Field(name: "is_critery_objevents", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_mtfilter_cards", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_mtfilter_normal", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_mtfilter_trouble", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_mtfilter_fault", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_critery_personal", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "mtfilter_passtype", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "mtfilter_perstype", toType: NpgsqlTypes.NpgsqlDbType.Integer), 
-                new ConversionEntity.Field(name: "is_critery_computers", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "is_critery_users", toType: NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("rpt_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("parent_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("group_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("rpt_name", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("criteria", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("objects", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("events", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("personal", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("computers", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("users", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("tableview", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("tablefilter", NpgsqlTypes.NpgsqlDbType.Bytea),
+                new ConversionEntity.Field("preview", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("screenshot", NpgsqlTypes.NpgsqlDbType.Bytea),
+                new ConversionEntity.Field("fixedperiod", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("datetime1", NpgsqlTypes.NpgsqlDbType.Timestamp),
+                new ConversionEntity.Field("datetime2", NpgsqlTypes.NpgsqlDbType.Timestamp),
+                new ConversionEntity.Field("period_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("template_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("preset_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("sort_name", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("defaultrpt", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("privlevel", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("addfields", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("description", NpgsqlTypes.NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("is_critery_objevents", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_mtfilter_cards", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_mtfilter_normal", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_mtfilter_trouble", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_mtfilter_fault", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_critery_personal", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("mtfilter_passtype", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("mtfilter_perstype", NpgsqlTypes.NpgsqlDbType.Integer), 
+                new ConversionEntity.Field("is_critery_computers", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_critery_users", NpgsqlTypes.NpgsqlDbType.Integer),
             });
 
         public static void Export(IEntityExportContext context)

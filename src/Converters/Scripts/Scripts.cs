@@ -15,13 +15,13 @@ namespace VersionConverter.Converters.Scripts
         /// given and each value goes through as an integer.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "week_timetables",
-            view: "WEEK_TIMETABLE",
-            seqName: "script.week_timetables",
+            "week_timetables",
+            "WEEK_TIMETABLE",
+            "script.week_timetables",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "timetable_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "days_flags", toType: NpgsqlTypes.NpgsqlDbType.Integer)
+                new ConversionEntity.Field("timetable_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("days_flags", NpgsqlTypes.NpgsqlDbType.Integer)
             });
 
         private const string EntityName = "weekTimetableList";
@@ -69,16 +69,16 @@ namespace VersionConverter.Converters.Scripts
         /// kind.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "month_timetables",
-            view: "MONTH_TIMETABLE",
-            seqName: "script.month_timetables",
+            "month_timetables",
+            "MONTH_TIMETABLE",
+            "script.month_timetables",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "timetable_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "month_flags", from: "MONTHS_FLAGS", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "day_number", from: "DAY_OF_MONTH", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "week_number", from: "WEEK", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "kind", from: "DAY_OF_WEEK", toType: NpgsqlTypes.NpgsqlDbType.Integer)
+                new ConversionEntity.Field("timetable_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("month_flags", "MONTHS_FLAGS", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("day_number", "DAY_OF_MONTH", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("week_number", "WEEK", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("kind", "DAY_OF_WEEK", NpgsqlTypes.NpgsqlDbType.Integer)
             });
 
         private const string EntityName = "monthTimetableList";
@@ -145,15 +145,15 @@ namespace VersionConverter.Converters.Scripts
         /// The parameters column moves as a string.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "device_message_triggers",
-            view: "DEVICE_MESSAGE_TRIGGER",
-            seqName: "script.device_message_triggers",
+            "device_message_triggers",
+            "DEVICE_MESSAGE_TRIGGER",
+            "script.device_message_triggers",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "trigger_id", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "device_id", from: "SDN", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "driver_message_type_id", from: "MSGTYPE_ID", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "parameters", toType: NpgsqlTypes.NpgsqlDbType.Varchar)
+                new ConversionEntity.Field("trigger_id", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("device_id", "SDN", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("driver_message_type_id", "MSGTYPE_ID", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("parameters", NpgsqlTypes.NpgsqlDbType.Varchar)
             });
 
         private const string EntityName = "deviceMessageTriggerList";
@@ -192,17 +192,17 @@ namespace VersionConverter.Converters.Scripts
         /// that query's attribute names have to match the Field names here.
         /// </summary>
         private static readonly ConversionEntity ConversionEntity = new ConversionEntity(
-            table: "actions",
-            view: "SCCONT",
-            seqName: "script.actions",
+            "actions",
+            "SCCONT",
+            "script.actions",
             new List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field(name: "action_id", from: "SCCONTID", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "script_device_id", from: "SCNO", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "target_device_id", from: "SUBDEVICENO", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "action_type_id", from: "ACTIONNO", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "execution_order", from: "EXECNO", toType: NpgsqlTypes.NpgsqlDbType.Integer),
-                new ConversionEntity.Field(name: "params", from: "PARAMVALUE", toType: NpgsqlTypes.NpgsqlDbType.Varchar)
+                new ConversionEntity.Field("action_id", "SCCONTID", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("script_device_id", "SCNO", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("target_device_id", "SUBDEVICENO", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("action_type_id", "ACTIONNO", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("execution_order", "EXECNO", NpgsqlTypes.NpgsqlDbType.Integer),
+                new ConversionEntity.Field("params", "PARAMVALUE", NpgsqlTypes.NpgsqlDbType.Varchar)
             });
         
         private const string EntityName = "scriptActionList";

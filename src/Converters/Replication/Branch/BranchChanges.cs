@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
 using NpgsqlTypes;
-using VersionConverter.Common;
-using VersionConverter.Common.Constants;
-using VersionConverter.Converters.Tools;
-using VersionConverter.Converters.Utility;
-using VersionConverter.Exchange;
 using VersionConverter.Tools;
 using Field = VersionConverter.Tools.ConversionEntity.Field;
-using Logger = VersionConverter.Exchange.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Replication.Branch
 {

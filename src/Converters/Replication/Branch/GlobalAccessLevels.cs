@@ -3,13 +3,8 @@ using System.Xml.Linq;
 using Npgsql;
 using NpgsqlTypes;
 using Oracle.ManagedDataAccess.Client;
-using VersionConverter.Common;
-using VersionConverter.Common.Constants;
-using VersionConverter.Converters.Tools;
-using VersionConverter.Converters.Utility;
-using VersionConverter.Exchange;
 using VersionConverter.Tools;
-using Logger = VersionConverter.Exchange.Logger;
+using Logger = VersionConverter.Logger;
 
 namespace VersionConverter.Converters.Replication.Branch
 {
