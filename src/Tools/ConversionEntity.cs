@@ -208,6 +208,15 @@ namespace VersionConverter.Tools
                                 throw new AriesException(-1);
                             return valueDouble;
                         }
+                    case NpgsqlDbType.Numeric:
+                        {
+                            if (value.Equals(string.Empty))
+                                return DBNull.Value;
+                            decimal valueDecimal;
+                            if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out valueDecimal))
+                                throw new AriesException(-1);
+                            return valueDecimal;
+                        }
                     // Only "", "0" and "1" are accepted. An empty value becomes false, not NULL.
                     case NpgsqlDbType.Boolean:
                         switch (value)

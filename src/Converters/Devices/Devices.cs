@@ -24,7 +24,7 @@ namespace VersionConverter.Converters.Devices
                 new ConversionEntity.Field("device_type_id", "SUBDEVICETYPE"),
                 new ConversionEntity.Field("name", "SUBDEVICENAME", NpgsqlTypes.NpgsqlDbType.Varchar),
                 new ConversionEntity.Field("visible", NpgsqlTypes.NpgsqlDbType.Boolean),
-                new ConversionEntity.Field("address", NpgsqlTypes.NpgsqlDbType.Integer, s => s.Equals(string.Empty) ? "0" : s),
+                new ConversionEntity.Field("address", NpgsqlTypes.NpgsqlDbType.Integer, s => s.Equals(string.Empty) ? 0 : int.Parse(s)),
                 new ConversionEntity.Field("parent_device_id", "PARENTID"),
                 new ConversionEntity.Field("active", "ISACTIVE", NpgsqlTypes.NpgsqlDbType.Boolean),
                 new ConversionEntity.Field("specific_params", "SPECIFICPARAMS_NEW", NpgsqlTypes.NpgsqlDbType.Text, 

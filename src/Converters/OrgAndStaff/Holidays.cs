@@ -35,9 +35,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             // Existing target holidays are removed first, so the import fully replaces
             // staff.holidays rather than merging.
             ConversionEntity.Clear(context.Connection);
-            // The name here is "HolidayList" while export saves "holidayList"; the two must
-            // resolve to the same stored entity for the import to find the data.
-            XElement xEntities = context.LoadEntity("HolidayList");
+            XElement xEntities = context.LoadEntity("holidayList");
             // Every child element of the list is inserted as one holiday row, so an empty list
             // leaves the table empty after the clear above.
             ConversionEntity.Insert(context.Connection, xEntities.Elements());
