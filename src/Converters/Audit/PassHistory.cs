@@ -18,7 +18,7 @@ namespace VersionConverter.Converters.Audit {
             "pass_history",
             "pass_history",
             "audit.pass_history",
-            new List<ConversionEntity.Field>() {
+                new List<ConversionEntity.Field>() {
                     new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
                     new ConversionEntity.Field("accesslevel", NpgsqlDbType.Integer),
                     new ConversionEntity.Field("passkindid", NpgsqlDbType.Integer),
@@ -197,7 +197,7 @@ namespace VersionConverter.Converters.Audit {
                 "operators_history",
                 "OPERS_HISTORY",
                 "audit.operators_history",
-                new List<ConversionEntity.Field>() {
+                    new List<ConversionEntity.Field>() {
                         new ConversionEntity.Field("operator_id", "OPERNO", NpgsqlDbType.Integer),
                         new ConversionEntity.Field("operator_role_id", "PROFILENAME" , NpgsqlDbType.Integer),
                         new ConversionEntity.Field("name", "OPERNAME", NpgsqlDbType.Varchar),
@@ -312,7 +312,7 @@ namespace VersionConverter.Converters.Audit {
                 "driver_hosts_history",
                 "NET_HISTORY",
                 "audit.driver_hosts_history",
-                new List<ConversionEntity.Field>() {
+                    new List<ConversionEntity.Field>() {
                         new ConversionEntity.Field("driver_host_id", "SOCKETPORT", NpgsqlDbType.Integer),
                         new ConversionEntity.Field("name", "COMPNAME", NpgsqlDbType.Varchar),
                         new ConversionEntity.Field("ver_startdate", NpgsqlDbType.TimestampTZ),
@@ -406,7 +406,7 @@ namespace VersionConverter.Converters.Audit {
                 "car_pass_history",
                 "car_pass_history",
                 "audit.car_pass_history",
-                new List<ConversionEntity.Field>() {
+                    new List<ConversionEntity.Field>() {
                         new ConversionEntity.Field("cp_id", NpgsqlDbType.Integer),
                         new ConversionEntity.Field("passid", NpgsqlDbType.Integer),
                         new ConversionEntity.Field("date_create", NpgsqlDbType.TimestampTZ),
