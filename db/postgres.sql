@@ -2313,7 +2313,7 @@ CREATE TABLE staff.ut_form_items (
     hide_or_disable boolean,
     parentid        numeric,
     igroup_num      numeric,
-    imageindex      boolean,
+    imageindex      integer,
     iorder_num      numeric,
     field_is_off    boolean
 );

@@ -417,6 +417,10 @@ namespace VersionConverter
                 // Query or parse errors are reported only as an unsupported version.
                 return false;
             }
+            finally
+            {
+                _connection.Dispose();
+            }
         }
 
         /// <summary>

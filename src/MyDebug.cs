@@ -165,7 +165,7 @@ namespace VersionConverter
                 _logFile.Flush();
             }
 
-            _errorCount++;
+            System.Threading.Interlocked.Increment(ref _errorCount);
 
             OnNewError(e);
 
@@ -347,7 +347,7 @@ namespace VersionConverter
 
             // The summary includes the error count only when LogException was called at least
             // once. _errorCount is never reset here, so it keeps counting across main operations.
-            result = _errorCount > 0 ? $@"{_mainOperationName} завершён. Количество ошибок: {_errorCount}.{Environment.NewLine}" : _mainOperationName + @" завершён.";
+            result = _errorCount > 0 ? $@"{_mainOperationName} завершён. Количество ошибок: {_errorCount}.{Environment.NewLine}" : _mainOperationName + @" завершён." + Environment.NewLine;
 
             lock (LockLogFile)
             {
@@ -380,7 +380,7 @@ namespace VersionConverter
         {
             var fileName = GetFullPassPinLogFileName();
             File.WriteAllText(fileName, string.Empty);
-            var streamWriter = File.AppendText(fileName);
+            using var streamWriter = File.AppendText(fileName);
             PincodesSaved = true;
             foreach (var line in changedPinMessageList)
             {
@@ -398,7 +398,7 @@ namespace VersionConverter
         {
             var fileName = GetFullCardDuplicatesFileName();
             File.WriteAllText(fileName, string.Empty);
-            var streamWriter = File.AppendText(fileName);
+            using var streamWriter = File.AppendText(fileName);
             foreach (var line in cardInfoList)
             {
                 streamWriter.WriteLine(line);

@@ -17,5 +17,21 @@ namespace VersionConverter.Properties {
         
         public Settings() {
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("ИКС")]
+        public string IksOperatorPassword {
+            get {
+                return ((string)(this["IksOperatorPassword"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("АСЗП")]
+        public string AszpOperatorPassword {
+            get {
+                return ((string)(this["AszpOperatorPassword"]));
+            }
+        }
     }
 }

@@ -185,14 +185,12 @@ namespace VersionConverter.Tools
                                 throw new AriesException(-1);
                             return timestamp;
                         }
-                    // This uses the current culture, so a decimal separator that differs from the
-                    // source culture makes the parse fail.
                     case NpgsqlDbType.Real:
                         {
                             if (value.Equals(string.Empty))
                                 return DBNull.Value;
                             float valueFloat;
-                            if (!float.TryParse(value, out valueFloat))
+                            if (!float.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out valueFloat))
                                 throw new AriesException(-1);
                             return valueFloat;
                         }
@@ -332,9 +330,10 @@ namespace VersionConverter.Tools
                         writer.WriteStartElement(_entityName);
                         for (var i = 0; i < _fieldList.Count; i++)
                         {
-                            // ToString turns DBNull into "", which matches the empty-as-NULL rule
-                            // in DefaultConverter.
-                            writer.WriteAttributeString(_fieldList[i].DescriptionName, _fieldList[i].ReadValue(reader, i).ToString());
+                            // Convert.ToString turns DBNull into "", which matches the empty-as-NULL
+                            // rule in DefaultConverter; numbers and dates are written in the invariant
+                            // culture that DefaultConverter parses.
+                            writer.WriteAttributeString(_fieldList[i].DescriptionName, Convert.ToString(_fieldList[i].ReadValue(reader, i), CultureInfo.InvariantCulture));
                         }
                         writer.WriteEndElement();
                     }

@@ -17,14 +17,15 @@ namespace VersionConverter.Tools
                 return string.Empty;
             }
 
-            // Dates are returned as invariant-culture text so the output does not depend on the
-            // machine locale.
+            // Dates and decimals are returned as invariant-culture text so the output does not
+            // depend on the machine locale.
             if (reader.GetDataTypeName(i) == "Date")
             {
                 return reader.GetDateTime(i).ToString(CultureInfo.InvariantCulture);
             }
 
-            return reader.GetValue(i);
+            var value = reader.GetValue(i);
+            return value is decimal number ? number.ToString(CultureInfo.InvariantCulture) : value;
         }
 
         public static object GetNullableGuid(this OracleDataReader reader, int i)

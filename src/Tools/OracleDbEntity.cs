@@ -86,9 +86,8 @@ namespace VersionConverter.Tools
                     case OracleDbType.Int32:
                         return int.Parse(value);
                     case OracleDbType.Date:
-                        // This uses the current culture, unlike Single, which uses the invariant
-                        // culture.
-                        return DateTime.Parse(value);
+                        // This uses the invariant culture, like Single.
+                        return DateTime.Parse(value, CultureInfo.InvariantCulture);
                     case OracleDbType.Single:
                         return float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
                     case OracleDbType.Blob:

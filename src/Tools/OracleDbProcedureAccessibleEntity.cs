@@ -125,7 +125,7 @@ namespace VersionConverter.Tools
                         return int.Parse(value);
 
                     case OracleDbType.Date:
-                        return System.DateTime.Parse(value);
+                        return System.DateTime.Parse(value, CultureInfo.InvariantCulture);
 
                     case OracleDbType.Single:
                         return float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);

@@ -85,9 +85,9 @@ namespace VersionConverter.Tools
 
                     case OracleDbType.Date:
                     {
-                        // Parsed with the current culture, so the same date text can read
-                        // differently on machines with other regional settings.
-                        if (!DateTime.TryParse(value, out var parsed))
+                        // Parsed with the invariant culture, so the same date text reads the
+                        // same on machines with other regional settings.
+                        if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed))
                         {
                             throw new AriesException(ErrorCode.WrongFormatError);
                         }
@@ -300,11 +300,11 @@ namespace VersionConverter.Tools
                 return;
             }
 
-            // With keys A and B this builds "A = :pA and B = :pB". With no key fields the WHERE is
-            // left empty.
+            // With keys A and B this builds "A = :pA and B = :pB". With no key fields there is no
+            // WHERE and every row is updated.
             var key = string.Join(" and ", _keyFieldMap.Values.Select(x => x.DbName + " = :p" + x.DbName));
             var value = string.Join(",", columns.Select(x => x.DbName + " = :p" + x.DbName));
-            command.CommandText = "UPDATE " + _tableName + " SET " + value + " WHERE " + key;
+            command.CommandText = "UPDATE " + _tableName + " SET " + value + (key.Length > 0 ? " WHERE " + key : "");
             command.ExecuteNonQuery();
         }
 
@@ -330,7 +330,7 @@ namespace VersionConverter.Tools
             }
 
             var key = string.Join(" and ", _keyFieldMap.Values.Select(x => x.DbName + " = :p" + x.DbName));
-            command.CommandText = "DELETE FROM " + _tableName + " WHERE " + key + " ";
+            command.CommandText = "DELETE FROM " + _tableName + (key.Length > 0 ? " WHERE " + key : "") + " ";
             command.ExecuteNonQuery();
         }
     }

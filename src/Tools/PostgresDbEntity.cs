@@ -127,7 +127,7 @@ namespace VersionConverter.Tools
 
             /// <summary>
             /// Real and double values are parsed with the invariant culture, so a decimal point is
-            /// required. Timestamps use DateTime.Parse with the current culture. Bytea stores the
+            /// required. Timestamps use DateTime.Parse with the invariant culture. Bytea stores the
             /// attribute text as UTF-8 bytes and does not decode it.
             /// </summary>
             private object DefaultConverter(string value)
@@ -137,7 +137,7 @@ namespace VersionConverter.Tools
                     case NpgsqlDbType.Integer:
                         return int.Parse(value);
                     case NpgsqlDbType.Timestamp:
-                        return DateTime.Parse(value);
+                        return DateTime.Parse(value, CultureInfo.InvariantCulture);
                     case NpgsqlDbType.Real:
                         return float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
                     case NpgsqlDbType.Double:

@@ -72,9 +72,9 @@ namespace VersionConverter.Tools
 					case NpgsqlTypes.NpgsqlDbType.Integer:
 						return int.Parse(value);
 					case NpgsqlTypes.NpgsqlDbType.Timestamp:
-						// Dates follow the current culture, while Real and Double below use the
-						// invariant culture, so "1.5" parses whatever the machine settings.
-						return DateTime.Parse(value);
+						// Dates, Real and Double use the invariant culture, so "1.5" parses
+						// whatever the machine settings.
+						return DateTime.Parse(value, CultureInfo.InvariantCulture);
 					case NpgsqlTypes.NpgsqlDbType.Real:
 						return Single.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
 					case NpgsqlTypes.NpgsqlDbType.Double:

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Npgsql;
@@ -161,8 +162,8 @@ namespace VersionConverter.Tools
 			}
 
 			/// <summary>
-			/// Parsing follows the current culture for numbers and dates, so the exported text must
-			/// use the same format. Types not listed pass through as the raw string.
+			/// Dates, Real and Double are parsed with the invariant culture that the exported text
+			/// uses. Types not listed pass through as the raw string.
 			/// </summary>
 			private object DefaultConverter(string value)
 			{
@@ -175,19 +176,19 @@ namespace VersionConverter.Tools
 						}
 						return intValue;
 					case NpgsqlTypes.NpgsqlDbType.Timestamp:
-						if (!DateTime.TryParse(value, out DateTime dateTimeValue))
+						if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dateTimeValue))
 						{
 							throw new AriesException(-1);
 						}
 						return dateTimeValue;
 					case NpgsqlTypes.NpgsqlDbType.Real:
-						if (!float.TryParse(value, out float floatValue))
+						if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float floatValue))
 						{
 							throw new AriesException(-1);
 						}
 						return floatValue;
 					case NpgsqlTypes.NpgsqlDbType.Double:
-						if (!double.TryParse(value, out double doubleValue))
+						if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double doubleValue))
 						{
 							throw new AriesException(-1);
 						}

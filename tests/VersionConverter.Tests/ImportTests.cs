@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -25,6 +26,9 @@ namespace VersionConverter.Tests
             Source.Execute("insert into holidays (n_no, name, hdate, holidaytype) values (:p0, :p1, :p2, :p3)", 3, "День Победы", holiday, 1);
             Source.Execute("insert into subdevid (sdn, deviceno, subdevicename, isactive) values (:p0, :p1, :p2, :p3)", 21, 4, "Считыватель", 1);
             Source.Execute("insert into bmsg (gid, id, sourcedevid, fcolor) values (:p0, :p1, :p2, :p3)", 31, 5, 21, 12.5m);
+            Source.Execute("insert into card (cardid, card_uid, version) values (:p0, :p1, :p2)", 41, Guid.NewGuid().ToByteArray(), 1);
+            Source.Execute("insert into ut_form_items (ut_form_item_id, imageindex) values (:p0, :p1)", 51, 5);
+            Source.Execute("insert into opprivs (opcode, opgroupid, opname) values (:p0, :p1, :p2)", 115, 2, "Сертификаты");
 
             var database = Imported(Exported());
 
@@ -36,6 +40,33 @@ namespace VersionConverter.Tests
             Assert.Equal(4, Target.Scalar(database, "select driver_instance_id from driver.devices"));
             Assert.Equal(12.5m, Target.Scalar(database, "select foreground_color from protocol.messages"));
             Assert.Equal(DBNull.Value, Target.Scalar(database, "select priority from protocol.messages"));
+            Assert.Equal(DBNull.Value, Target.Scalar(database, "select owner_uid from replication_branch.info_cards where card_id = 41"));
+            Assert.Equal(5, Target.Scalar(database, "select imageindex from staff.ut_form_items"));
+            Assert.Equal("Сертификаты", Target.Scalar(database, "select string_agg(name, ';') from operator.privileges where privilege_id = 115"));
+            // Every department column added to report 10 has its caption.
+            Assert.Equal(0L, Target.Scalar(database, "select count(*) from reports.rptcolumns c where rpt_id = 10 and fieldname like 'ICOUNT_DEP%' and not exists (select 1 from reports.rptcaptions where upper(subobjectname) = c.fieldname)"));
+        }
+
+        [Fact]
+        public void FractionsSurviveACommaDecimalCulture()
+        {
+            Source.Reset();
+            Source.Execute("insert into subdevid (sdn, deviceno) values (:p0, :p1)", 21, 4);
+            Source.Execute("insert into bmsg (gid, id, sourcedevid, fcolor) values (:p0, :p1, :p2, :p3)", 31, 5, 21, 12.5m);
+            Source.Execute("insert into attached_coordinates (msgid, latitude) values (:p0, :p1)", 5, 55.75m);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                var database = Imported(Exported());
+
+                Assert.Equal(12.5m, Target.Scalar(database, "select foreground_color from protocol.messages"));
+                Assert.Equal(55.75, Target.Scalar(database, "select latitude from protocol.attached_coordinates"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -72,7 +103,7 @@ namespace VersionConverter.Tests
         {
             Source.Reset();
             Source.SetConst("Replication.IsIn", "1");
-            Source.Execute("insert into rpb_branches (branch_id, name, version) values (:p0, :p1, :p2)", 2, "Филиал", 1);
+            Source.Execute("insert into rpb_branches (branch_id, name, version, branch_uid) values (:p0, :p1, :p2, :p3)", 2, "Филиал", 1, Guid.NewGuid().ToByteArray());
             var folder = Exported();
 
             var withReplication = Imported(folder);
@@ -80,6 +111,7 @@ namespace VersionConverter.Tests
             var withoutReplication = Imported(folder);
 
             Assert.Equal("Филиал", Target.Scalar(withReplication, "select name from replication_branch.branches"));
+            Assert.Equal(DBNull.Value, Target.Scalar(withReplication, "select owner_uid from replication_branch.info_branches"));
             Assert.Equal(0L, Target.Scalar(withoutReplication, "select count(*) from replication_branch.branches"));
         }
 

@@ -94,7 +94,7 @@ namespace VersionConverter.Converters.Attendance
 			// Clearing happens before the file is opened, so a missing or unreadable file leaves
 			// the table empty.
 			ConversionEntity.Clear(context.Connection);
-			XmlReader reader = context.GetXmlReader(EntityName);
+			using XmlReader reader = context.GetXmlReader(EntityName);
 			// Each element named like a row is loaded on its own and inserted at once, so memory
 			// use stays flat however many rows there are. The root element has a different name
 			// and is skipped.

@@ -85,7 +85,7 @@ namespace VersionConverter.Converters.Audit
 			context.LogStartOperation("Экспорт: История данных сотрудников");
             // Each row is written as soon as it is read, so the output is never built up as a
             // whole XElement tree, which matters because rows can hold photos.
-            var xmlWriter = context.GetXmlWriter(EntityName);
+            using var xmlWriter = context.GetXmlWriter(EntityName);
             xmlWriter.WriteStartDocument();
             xmlWriter.WriteStartElement(EntityName);
 		    // The union turns every current person row into one more history version. That version

@@ -98,9 +98,10 @@ namespace VersionConverter.Converters.Opers
                 operatorsList.Where(x => x.Name == ConversionEntityName));
 
             // Two built-in operators get fixed negative ids and role -66 after the exported rows
-            // are loaded, so those ids must not also appear in the export.
-            InsertOperator(connection, -20, -66, "ИКС", "ИКС");
-            InsertOperator(connection, -21, -66, "АСЗП", "АСЗП");
+            // are loaded, so those ids must not also appear in the export. Their passwords are
+            // settings (VersionConverter.dll.config).
+            InsertOperator(connection, -20, -66, "ИКС", Properties.Settings.Default.IksOperatorPassword);
+            InsertOperator(connection, -21, -66, "АСЗП", Properties.Settings.Default.AszpOperatorPassword);
 
             // If the sequence element is missing, the exception is raised after rows and built-in
             // operators have already been written.

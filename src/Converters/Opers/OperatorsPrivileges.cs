@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Xml.Linq;
 using VersionConverter.Tools;
 
@@ -53,8 +54,10 @@ namespace VersionConverter.Converters.Opers
             var resultSet = context.LoadEntity(EntityName);
             ConversionEntity.Insert(context.Connection, resultSet.Elements());
 
-            // Privilege 115 is added after the loaded rows; if the exported data already holds id
-            // 115 this insert can fail on a duplicate key.
+            // Privilege 115 is added after the loaded rows, unless the exported data already holds
+            // id 115.
+            if (resultSet.Elements().Any(x => (string)x.Attribute("privilege_id") == "115"))
+                return;
             const string sql = @"INSERT INTO operator.privileges (privilege_id, privilege_group_id, name, priority) VALUES 
 (115, 2, 'Право на заполнение COVID-сертификатов', 90);";
 

@@ -47,7 +47,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             {
                 // здесь, только если разрешено экспортировать протокол
                 context.LogStartOperation("Экспорт: " + HumanReadableName, Logger.OperationProgressType.Undefined);
-                XmlWriter writer = context.GetXmlWriter(EntityName);
+                using XmlWriter writer = context.GetXmlWriter(EntityName);
                 writer.WriteStartDocument();
                 writer.WriteStartElement(EntityName);
                 // The empty string is passed as the third argument; every converter here passes it

@@ -172,10 +172,9 @@ values
                         {
                             cmd.Parameters.AddWithValue("pId", xEnt.GetInt("cardid"));
                             cmd.Parameters.AddWithValue("pUid", new Guid(cardUid));
-                            // owner_uid is parsed unconditionally once card_uid is present, so a
-                            // card with a uid but an empty owner_uid makes the Guid constructor
-                            // throw and aborts the import.
-                            cmd.Parameters.AddWithValue("pOwnerUid", new Guid(xEnt.GetString("owner_uid")));
+                            // An empty owner_uid becomes NULL.
+                            string ownerUid = xEnt.GetString("owner_uid");
+                            cmd.Parameters.AddWithValue("pOwnerUid", string.IsNullOrEmpty(ownerUid) ? DBNull.Value : (object)new Guid(ownerUid));
                             cmd.Parameters.AddWithValue("pVersion", xEnt.GetInt("version"));
                             cmd.ExecuteNonQuery();
                         }

@@ -200,9 +200,9 @@ values
                                 {
                                     dest.Parameters.AddWithValue("pId", XelementHelper.GetInt(element, "dictvalid"));
                                     dest.Parameters.AddWithValue("pUid", new System.Guid(uid));
-                                    // For these two attribute ids owner_uid must hold a parsable
-                                    // Guid as well, since it is converted with no empty check.
-                                    dest.Parameters.AddWithValue("pOwnerUid", new System.Guid(XelementHelper.GetString(element, "owner_uid")));
+                                    // For these two attribute ids an empty owner_uid becomes NULL.
+                                    var ownerUid = XelementHelper.GetString(element, "owner_uid");
+                                    dest.Parameters.AddWithValue("pOwnerUid", string.IsNullOrEmpty(ownerUid) ? System.DBNull.Value : (object)new System.Guid(ownerUid));
                                     dest.Parameters.AddWithValue("pVersion", XelementHelper.GetInt(element, "version"));
 
                                     dest.ExecuteNonQuery();

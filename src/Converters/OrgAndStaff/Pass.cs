@@ -219,9 +219,9 @@ namespace VersionConverter.Converters.OrgAndStaff
                                 {
                                     cmd.Parameters.AddWithValue("pId", entity.GetInt("passid"));
                                     cmd.Parameters.AddWithValue("pUid", new Guid(strUid));
-                                    // new Guid throws on a null or malformed string, so a pass
-                                    // with a uid but no owner_uid aborts the import.
-                                    cmd.Parameters.AddWithValue("pOwnerUid", new Guid(entity.GetString("owner_uid")));
+                                    // An empty owner_uid becomes NULL.
+                                    string ownerUid = entity.GetString("owner_uid");
+                                    cmd.Parameters.AddWithValue("pOwnerUid", string.IsNullOrEmpty(ownerUid) ? DBNull.Value : (object)new Guid(ownerUid));
                                     cmd.Parameters.AddWithValue("pVersion", entity.GetInt("version"));
                                     cmd.Parameters.AddWithValue("pVersionProperties", entity.GetInt("version_properties"));
                                     cmd.ExecuteNonQuery();

@@ -338,9 +338,9 @@ values
                         {
                             command.Parameters.AddWithValue("pId", XelementHelper.GetInt(conversionEntityElement, "personid"));
                             command.Parameters.AddWithValue("pUid", new Guid(personUid));
-                            // owner_uid is expected whenever person_uid is present; an empty
-                            // owner_uid makes the Guid constructor throw and stops the import.
-                            command.Parameters.AddWithValue("pOwnerUid", new Guid(XelementHelper.GetString(conversionEntityElement, "owner_uid")));
+                            // An empty owner_uid becomes NULL.
+                            var ownerUid = XelementHelper.GetString(conversionEntityElement, "owner_uid");
+                            command.Parameters.AddWithValue("pOwnerUid", String.IsNullOrEmpty(ownerUid) ? DBNull.Value : (object)new Guid(ownerUid));
                             command.Parameters.AddWithValue("pVersion", XelementHelper.GetInt(conversionEntityElement, "version"));
                             command.Parameters.AddWithValue("pVersionPhoto", XelementHelper.GetInt(conversionEntityElement, "version_photo"));
                             command.Parameters.AddWithValue("pVersionBio", XelementHelper.GetInt(conversionEntityElement, "version_bio"));

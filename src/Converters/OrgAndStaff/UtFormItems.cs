@@ -36,7 +36,7 @@ namespace VersionConverter.Converters.OrgAndStaff
 					new ConversionEntity.Field("hide_or_disable", NpgsqlDbType.Boolean),
 					new ConversionEntity.Field("parentid", NpgsqlDbType.Numeric),
 					new ConversionEntity.Field("igroup_num", NpgsqlDbType.Numeric),
-					new ConversionEntity.Field("imageindex", NpgsqlDbType.Boolean),
+					new ConversionEntity.Field("imageindex", NpgsqlDbType.Integer),
 					new ConversionEntity.Field("iorder_num", NpgsqlDbType.Numeric),
 					new ConversionEntity.Field("field_is_off", NpgsqlDbType.Boolean),
 				});

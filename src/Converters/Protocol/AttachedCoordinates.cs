@@ -78,7 +78,7 @@ namespace VersionConverter.Converters.Protocol
 			// The table is always cleared, even when the file holds no rows because protocol
 			// export was skipped.
 			ConversionEntity.Clear(context.Connection);
-			var xr = context.GetXmlReader(EntityName);
+			using var xr = context.GetXmlReader(EntityName);
 			ConversionEntity.Insert(context.Connection, xr);
 		}
 	}

@@ -66,7 +66,7 @@ namespace VersionConverter.Converters.Protocol
 			// Existing images are always deleted, even when the file is empty because protocol
 			// export was off.
 			ConversionEntity.Clear(context.Connection);
-			var xr = context.GetXmlReader(EntityName);
+			using var xr = context.GetXmlReader(EntityName);
 			ConversionEntity.Insert(context.Connection, xr);
 		}
 	}

@@ -51,7 +51,7 @@ namespace VersionConverter.Converters.Reports
             
             // Starts at zero, so when the file holds no rows the added captions get ids 1 to 5.
             int maxCaptionId = 0;
-            var reader = context.GetXmlReader(EntityName);
+            using var reader = context.GetXmlReader(EntityName);
             while (reader.Read())
             {
                 // Rows are streamed element by element rather than loaded whole, so each inserted

@@ -52,7 +52,7 @@ namespace VersionConverter.Converters.Replication.Branch
 			// The queue is cleared before loading, so changes in the new database that are not in
 			// the file are dropped.
 			ConversionEntity.Clear(context.Connection);
-			var xr = context.GetXmlReader(EntityName);
+			using var xr = context.GetXmlReader(EntityName);
 			ConversionEntity.Insert(context.Connection, xr);
 		}
 	}

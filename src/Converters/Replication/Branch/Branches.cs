@@ -84,13 +84,14 @@ namespace VersionConverter.Converters.Replication.Branch
 							command.ExecuteNonQuery();
 
 							var guid = el.GetString("branch_uid");
-							// The info row is written only when branch_uid is present. owner_uid
-							// is then parsed with new Guid, which throws on an empty value.
+							// The info row is written only when branch_uid is present; an empty
+							// owner_uid becomes NULL.
 							if (!string.IsNullOrEmpty(guid))
 							{
 								pGuidId.Value = el.GetInt("branch_id");
 								pGuidUid.Value = new Guid(guid);
-								pGuidOwnerUid.Value = new Guid(el.GetString("owner_uid"));
+								var ownerUid = el.GetString("owner_uid");
+								pGuidOwnerUid.Value = string.IsNullOrEmpty(ownerUid) ? DBNull.Value : (object)new Guid(ownerUid);
 								pGuidVersion.Value = el.GetInt("version");
 								cmdGuid.ExecuteNonQuery();
 							}
