@@ -152,7 +152,7 @@ namespace VersionConverter.Tools
                             // invariant culture. Smallint values go through int, so a value over
                             // 32767 passes here and fails in the database.
                             if (!int.TryParse(value, out valueInt))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return valueInt;
                         }
                     case NpgsqlDbType.Date:
@@ -161,7 +161,7 @@ namespace VersionConverter.Tools
                                 return DBNull.Value;
                             DateTime valueDateTime;
                             if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out valueDateTime))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return valueDateTime;
                         }
                     case NpgsqlDbType.TimestampTZ:
@@ -170,7 +170,7 @@ namespace VersionConverter.Tools
                                 return DBNull.Value;
                             DateTime timestamp;
                             if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out timestamp))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             // The text is read as local time unless it carries an offset, then
                             // stored as UTC. For example, "2010-01-01 12:00" at UTC+3 is stored as
                             // 09:00Z.
@@ -182,7 +182,7 @@ namespace VersionConverter.Tools
                                 return DBNull.Value;
                             DateTime timestamp;
                             if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out timestamp))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return timestamp;
                         }
                     case NpgsqlDbType.Real:
@@ -191,7 +191,7 @@ namespace VersionConverter.Tools
                                 return DBNull.Value;
                             float valueFloat;
                             if (!float.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out valueFloat))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return valueFloat;
                         }
                     case NpgsqlDbType.Double:
@@ -203,7 +203,7 @@ namespace VersionConverter.Tools
                             // under the invariant culture. For example, "1,234.5" parses to
                             // 1234.5.
                             if (!double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out valueDouble))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return valueDouble;
                         }
                     case NpgsqlDbType.Numeric:
@@ -212,7 +212,7 @@ namespace VersionConverter.Tools
                                 return DBNull.Value;
                             decimal valueDecimal;
                             if (!decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out valueDecimal))
-                                throw new AriesException(-1);
+                                throw new AriesException(ErrorCode.WrongFormatError);
                             return valueDecimal;
                         }
                     // Only "", "0" and "1" are accepted. An empty value becomes false, not NULL.
@@ -226,7 +226,7 @@ namespace VersionConverter.Tools
                             case "0":
                                 return false;
                             default:
-                                throw new AriesException(-1, "Could not parse value to boolean: " + value);
+                                throw new AriesException(ErrorCode.WrongFormatError, "Could not parse value to boolean: " + value);
                         }
                     case NpgsqlDbType.Bytea:
                         return value.Equals(string.Empty) ? (object)DBNull.Value : Convert.FromBase64String(value);

@@ -73,7 +73,7 @@ namespace VersionConverter.Tools
                 {
                     // Any conversion failure is rethrown as AriesException, with a message naming
                     // the attribute and the element.
-                    throw new AriesException(-1) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, description) };
+                    throw new AriesException(ErrorCode.WrongFormatError) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, description) };
                 }
 
                 return true;
@@ -180,12 +180,12 @@ namespace VersionConverter.Tools
             var idAttribute = description.Attribute(_keyAttribute);
 
             if (idAttribute == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
 
             int id;
 
             if (!int.TryParse(idAttribute.Value, out id))
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
 
             var parameterList = new List<Field>();
 

@@ -108,7 +108,7 @@ namespace VersionConverter.Tools
                     return false;
                 }
 
-                // Any conversion failure is reported as an AriesException(-1). The message names
+                // Any conversion failure is reported as an AriesException(ErrorCode.WrongFormatError). The message names
                 // both the attribute and its element.
                 try
                 {
@@ -116,7 +116,7 @@ namespace VersionConverter.Tools
                 }
                 catch
                 {
-                    throw new AriesException(-1)
+                    throw new AriesException(ErrorCode.WrongFormatError)
                     {
                         Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, description)
                     };
@@ -238,7 +238,7 @@ namespace VersionConverter.Tools
                 var result = cmd.ExecuteScalar();
                 if (result == null)
                 {
-                    throw new AriesException(-2, "Ошибка вставки сущности в таблицу " + _tableName + ": " + _keyField + " = null");
+                    throw new AriesException(ErrorCode.DBError, "Ошибка вставки сущности в таблицу " + _tableName + ": " + _keyField + " = null");
                 }
 
                 return (int)result;
@@ -246,7 +246,7 @@ namespace VersionConverter.Tools
         }
 
         /// <summary>
-        /// The key must be present and parse as an int, otherwise AriesException(-1) is thrown.
+        /// The key must be present and parse as an int, otherwise AriesException(ErrorCode.WrongFormatError) is thrown.
         /// Only the attributes present are changed. Columns absent from the element keep their
         /// values.
         /// </summary>
@@ -255,13 +255,13 @@ namespace VersionConverter.Tools
             XAttribute keyAttr = description.Attribute(_keyAttribute);
             if (keyAttr == null)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
 
             int keyValue;
             if (!int.TryParse(keyAttr.Value, out keyValue))
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
 
             var usedFields = new List<Field>();

@@ -52,7 +52,7 @@ namespace VersionConverter.Tools
 			{
 				var attribute = description.Attribute(_descriptionName);
 				if (attribute == null)
-					throw new AriesException(-1)
+					throw new AriesException(ErrorCode.WrongFormatError)
 						{Comments = ErrorMessageHelper.MissingAttributeMessage(_descriptionName, description)};
 				try
 				{
@@ -60,7 +60,7 @@ namespace VersionConverter.Tools
 				}
 				catch
 				{
-					throw new AriesException(-1)
+					throw new AriesException(ErrorCode.WrongFormatError)
 						{Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, description)};
 				}
 			}

@@ -37,7 +37,7 @@ namespace VersionConverter.Tools
 					var attribute = description.Attribute(keyField.DescriptionName);
 					if (attribute == null)
 					{
-						throw new AriesException(-1) { };
+						throw new AriesException(ErrorCode.WrongFormatError) { };
 					}
 					daneFields.Add(keyField);
 					command.Parameters.Add(new NpgsqlParameter(":p" + keyField.DbName, keyField.DbType) {
@@ -86,7 +86,7 @@ namespace VersionConverter.Tools
 		            var attribute = description.Attribute(keyField.DescriptionName);
 		            if (attribute == null)
 		            {
-			            throw new AriesException(-1) { };
+			            throw new AriesException(ErrorCode.WrongFormatError) { };
 		            }
 		            // Key fields are bound as parameters but not added to daneFields, so they
 		            // appear only in the WHERE clause and never in SET.
@@ -128,7 +128,7 @@ namespace VersionConverter.Tools
 					var attribute = description.Attribute(keyField.DescriptionName);
 					if (attribute == null)
 					{
-						throw new AriesException(-1) { };
+						throw new AriesException(ErrorCode.WrongFormatError) { };
 					}
 					command.Parameters.Add(new NpgsqlParameter(":p" + keyField.DbName, keyField.DbType) {
 						Value = keyField.GetParameterValue(attribute.Value),
@@ -172,31 +172,31 @@ namespace VersionConverter.Tools
 					case NpgsqlTypes.NpgsqlDbType.Integer:
 						if (!int.TryParse(value, out int intValue))
 						{
-							throw new AriesException(-1);
+							throw new AriesException(ErrorCode.WrongFormatError);
 						}
 						return intValue;
 					case NpgsqlTypes.NpgsqlDbType.Timestamp:
 						if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dateTimeValue))
 						{
-							throw new AriesException(-1);
+							throw new AriesException(ErrorCode.WrongFormatError);
 						}
 						return dateTimeValue;
 					case NpgsqlTypes.NpgsqlDbType.Real:
 						if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float floatValue))
 						{
-							throw new AriesException(-1);
+							throw new AriesException(ErrorCode.WrongFormatError);
 						}
 						return floatValue;
 					case NpgsqlTypes.NpgsqlDbType.Double:
 						if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double doubleValue))
 						{
-							throw new AriesException(-1);
+							throw new AriesException(ErrorCode.WrongFormatError);
 						}
 						return doubleValue;
 					case NpgsqlTypes.NpgsqlDbType.Boolean:
 						if (!bool.TryParse(value, out bool boolValue))
 						{
-							throw new AriesException(-1);
+							throw new AriesException(ErrorCode.WrongFormatError);
 						}
 						return boolValue;
 					case NpgsqlTypes.NpgsqlDbType.Bytea:

@@ -12,7 +12,7 @@ namespace VersionConverter.Tools
 		{
 			if (!Guid.TryParse(att.Value, out Guid val))
 			{
-				throw new AriesException(-1) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(att, att.Parent) };
+				throw new AriesException(ErrorCode.WrongFormatError) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(att, att.Parent) };
 			}
 
 			return val;
@@ -24,11 +24,11 @@ namespace VersionConverter.Tools
 			var attribute = node.Attribute(attName);
 			if (attribute == null)
 			{
-				throw new AriesException(-1) { Comments = ErrorMessageHelper.MissingAttributeMessage(attName, node) };
+				throw new AriesException(ErrorCode.WrongFormatError) { Comments = ErrorMessageHelper.MissingAttributeMessage(attName, node) };
 			}
 			if (!int.TryParse(attribute.Value, out int val))
 			{
-				throw new AriesException(-1) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, node) };
+				throw new AriesException(ErrorCode.WrongFormatError) { Comments = ErrorMessageHelper.WrongAttributeValueMessage(attribute, node) };
 			}
 
 			return val;
@@ -40,7 +40,7 @@ namespace VersionConverter.Tools
 			var attribute = node.Attribute(attName);
 			if (attribute == null)
 			{
-				throw new AriesException(-1) { Comments = ErrorMessageHelper.MissingAttributeMessage(attName, node) };
+				throw new AriesException(ErrorCode.WrongFormatError) { Comments = ErrorMessageHelper.MissingAttributeMessage(attName, node) };
 			}
 
 			return attribute.Value;

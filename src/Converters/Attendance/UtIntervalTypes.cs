@@ -66,7 +66,7 @@ namespace VersionConverter.Converters.Attendance
             // sequence at a value that could collide with imported IDs.
             if (seqelement == null)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
             // Runs after the rows are inserted, so the sequence ends at the exported nextval
             // rather than at whatever the inserts left.

@@ -106,7 +106,7 @@ namespace VersionConverter.Converters.Common
 			{
 				// Text that cannot be parsed stops the import instead of writing a null or zero
 				// time.
-				throw new AriesException(-1);
+				throw new AriesException(ErrorCode.WrongFormatError);
 			}
 
 			// The date part is thrown away: "2000-01-02 08:30:00" becomes 08:30:00, which matches

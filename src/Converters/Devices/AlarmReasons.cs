@@ -110,7 +110,7 @@ namespace VersionConverter.Converters.Devices
 			// sequence at its old value.
 			if (xElement == null)
 			{
-				throw new AriesException(-1);
+				throw new AriesException(ErrorCode.WrongFormatError);
 			}
 
 			// This sets the PostgreSQL serial sequence that belongs to alarm_reason_id to the

@@ -79,7 +79,7 @@ namespace VersionConverter.Converters.Devices
             // An export without a sequence element is rejected after the rows have already been
             // inserted.
             if (seqElement == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             // Setting the PostgreSQL sequence after the explicit-id inserts keeps new devices from
             // colliding with imported ids.
             PostgresDb.SetSequenceValue(conn, "driver.devices_device_id_seq", seqElement.Value);

@@ -66,7 +66,7 @@ namespace VersionConverter.Converters.Devices
             var seqElement = mainElements.FirstOrDefault(x => x.Name == SeqValueElementName);
             // An export without a sequence value is rejected after the rows are inserted.
             if (seqElement == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             // Advances the instance id sequence so that later inserts do not reuse imported ids.
             PostgresDb.SetSequenceValue(conn, "driver.instances_driver_instance_id_seq", seqElement.Value);
         }

@@ -63,7 +63,7 @@ namespace VersionConverter.Converters.Devices
             var seqElement = mainElements.FirstOrDefault(x => x.Name == SeqValueElementName);
             // A missing sequence element throws after the rows are inserted.
             if (seqElement == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             // Moves the host id sequence past the imported ids.
             PostgresDb.SetSequenceValue(conn, "driver.hosts_driver_host_id_seq", seqElement.Value);
         }

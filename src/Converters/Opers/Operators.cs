@@ -108,7 +108,7 @@ namespace VersionConverter.Converters.Opers
             var sequence = operatorsList.FirstOrDefault(x => x.Name == SeqValueElementName);
             if (sequence == null)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
 
             // Setting the PostgreSQL sequence from the exported nextval keeps new operator ids

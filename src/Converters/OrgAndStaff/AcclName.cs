@@ -75,7 +75,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             // A file without the sequence element is rejected. By then the rows have already been
             // inserted, so the table is left filled but the sequence is not set.
             if (seqElement == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             // The sequence value is passed as the exported text unchanged.
             PostgresDb.SetSequenceValue(connection, "staff.gacclname", seqElement.Value);
         }

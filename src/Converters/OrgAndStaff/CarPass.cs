@@ -119,7 +119,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             {
                 // A file without the sequence element is rejected after the rows have been
                 // inserted, and the sequence is left unchanged.
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
             // The sequence is set to the exported value, so the next id the new database gives out
             // follows the imported ones.

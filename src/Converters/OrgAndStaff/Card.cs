@@ -191,7 +191,7 @@ values
             // A file without the sequence element is treated as incomplete even if all cards were
             // inserted, because the target sequence would otherwise keep its old value.
             if (!seqImported)
-                throw new AriesException(-1); // если не прочитали данные о последовательности, то ошибка
+                throw new AriesException(ErrorCode.WrongFormatError); // если не прочитали данные о последовательности, то ошибка
         }
     }
 }

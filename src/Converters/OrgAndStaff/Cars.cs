@@ -153,7 +153,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             // The file must contain the sequence element. Without it, import stops after the rows
             // are already inserted.
             if (seqElement == null)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             var seqValue = seqElement.Value;
             // Both sequences are set to the same value, so new ids come out consistent whichever
             // one the new schema uses to fill cars_id.

@@ -280,7 +280,7 @@ VALUES
             // before the exception.
             if (!isSequenceLoaded)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
         }
     }

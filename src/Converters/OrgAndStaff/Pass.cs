@@ -256,7 +256,7 @@ namespace VersionConverter.Converters.OrgAndStaff
             // not undo them in this method.
             if (!seqValueFinded)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
         }
     }

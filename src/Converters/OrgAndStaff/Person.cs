@@ -357,7 +357,7 @@ values
             // A file with no sequence element is rejected even when every person was loaded,
             // because without the counter new PostgreSQL IDs could collide with imported ones.
             if (!sequenceExists)
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
         }
     }
 }

@@ -362,7 +362,7 @@ namespace VersionConverter.Converters.Reports
             // have been inserted.
             if (element == null)
             {
-                throw new AriesException(-1);
+                throw new AriesException(ErrorCode.WrongFormatError);
             }
 
             // The sequence is set from the text value exported from Oracle, so new reports
