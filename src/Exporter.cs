@@ -334,7 +334,7 @@ namespace VersionConverter
             VersionConverter.Converters.Reports.RptTasksAccepts.Export(context);
             VersionConverter.Converters.Reports.RptTemplates.Export(context);
             VersionConverter.Converters.Reports.RptUsers2.Export(context);
-            VersionConverter.Converters.Reports.RptСommon.Export(context);
+            VersionConverter.Converters.Reports.RptCommon.Export(context);
         }
 
         private static void ExportHistoryInfo(IEntityExportContext context)

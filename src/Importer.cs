@@ -189,7 +189,7 @@ namespace VersionConverter
                     RptTasksAccepts.Import(context);
                     RptTemplates.Import(context);
                     RptUsers2.Import(context);
-                    RptСommon.Import(context);
+                    RptCommon.Import(context);
                     AuditFilter.Import(context);
                     FilterFields.Import(context);
                     FilterFragments.Import(context);

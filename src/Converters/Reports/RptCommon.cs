@@ -10,12 +10,11 @@ namespace VersionConverter.Converters.Reports
     /// Copies the report generator's general settings table, including organisation, mail and
     /// output path options, through XML.
     /// </summary>
-    public static class RptСommon
+    public static class RptCommon
     {
         /// <summary>
-        /// The class name and this entity name contain a non-Latin letter "С"; the XML entity key
-        /// must match exactly between export and import, so retyping it with a Latin letter breaks
-        /// reading older files.
+        /// This entity name contains a non-Latin letter "С"; the XML entity key must match exactly
+        /// between export and import, so retyping it with a Latin letter breaks reading older files.
         /// </summary>
         private const string EntityName = "rptСommon";
         private const string HumanReadableName = "Настройки генератора отчётов";
