@@ -41,7 +41,7 @@ namespace VersionConverter.Tools
 
             /// <summary>
             /// Only the reader is custom here, and the converter falls back to DefaultConverter.
-            /// This differs from the (name, dbType, converter) overload at 62.
+            /// This differs from the (name, dbType, converter) overload.
             /// </summary>
             public Field(string name, NpgsqlDbType dbType, Func<OracleDataReader, int, object> parameterReader)
                 : this(name, name, dbType, parameterReader, null, name)
@@ -67,8 +67,8 @@ namespace VersionConverter.Tools
             }
 
             /// <summary>
-            /// The reader always falls back to DefaultReader here. To set a custom reader, use the
-            /// overload at 67.
+            /// The reader always falls back to DefaultReader here. To set a custom reader, use an
+            /// overload that takes a parameterReader.
             /// </summary>
             public Field(string descriptionName, string oracleName, NpgsqlDbType dbType, Func<string, object> parameterConverter, string postgresName)
             {

@@ -4,7 +4,6 @@ using VersionConverter.Tools;
 
 namespace VersionConverter.Converters.Attendance
 {
-    using Client = Oracle.ManagedDataAccess.Client;
     using Npgsql;
     using System.Xml.Linq;
 
@@ -28,8 +27,8 @@ namespace VersionConverter.Converters.Attendance
                 new ConversionEntity.Field("ut_regime_id", NpgsqlTypes.NpgsqlDbType.Integer),
                 new ConversionEntity.Field("date_mark", NpgsqlTypes.NpgsqlDbType.Timestamp),
                 new ConversionEntity.Field("voffset", "OFFSET", NpgsqlTypes.NpgsqlDbType.Double,
-                    new Func<Client.OracleDataReader, int, object>((r, i) => r.IsDBNull(i) ? (object)string.Empty : (decimal)r.GetDouble(i)),
-                    (Func<string, object>)null)            
+                    (r, i) => r.IsDBNull(i) ? (object)string.Empty : (decimal)r.GetDouble(i),
+                    null)            
              });            
 
         public static void Export(IEntityExportContext context)
