@@ -149,9 +149,9 @@ namespace VersionConverter
 
             if (e is AggregateException aggregateException)
             {
-                foreach (var innerExceptionException in aggregateException.InnerExceptions)
+                foreach (var innerException in aggregateException.InnerExceptions)
                 {
-                    result += _currentOperationName + @": при выполнении произошла ошибка: " + innerExceptionException.GetType().Name + @": " + innerExceptionException.Message + Environment.NewLine + innerExceptionException.StackTrace + Environment.NewLine;
+                    result += _currentOperationName + @": при выполнении произошла ошибка: " + innerException.GetType().Name + @": " + innerException.Message + Environment.NewLine + innerException.StackTrace + Environment.NewLine;
                 }
             }
             else

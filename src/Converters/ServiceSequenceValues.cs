@@ -18,7 +18,7 @@ namespace VersionConverter.Converters
         /// Item1 is the name read from the source database, Item2 the name written to the XML and
         /// then used when setting the value in the target.
         /// </summary>
-        private static readonly List<Tuple<string, string>> PostgresSequenceOracleSequenceNameList = new List<Tuple<string, string>>
+        private static readonly List<Tuple<string, string>> OracleToPostgresSequenceNameList = new List<Tuple<string, string>>
         {
 	        new Tuple<string, string>("sq_script_next_id", "script.sq_script_number"),
 
@@ -37,7 +37,7 @@ namespace VersionConverter.Converters
 
             var root = new XElement(EntityName);
 
-            foreach (var pair in PostgresSequenceOracleSequenceNameList) {
+            foreach (var pair in OracleToPostgresSequenceNameList) {
 	            // One element per sequence, holding the target name and the current source value.
 	            root.Add(new XElement("sequence", 
 		            new XAttribute("name", pair.Item2),

@@ -80,31 +80,31 @@ namespace VersionConverter.Converters.Audit
                         // The element is attached first and filled afterwards. Most columns are
                         // added only when not null, so an element can lack attributes. Import
                         // therefore has to tolerate a missing attribute.
-                        var carsHistoryClass = new XElement("cars_history");
-                        resultElement.Add(carsHistoryClass);
+                        var carsHistoryElement = new XElement("cars_history");
+                        resultElement.Add(carsHistoryElement);
                         // cars_id and car_status are added without a null check. GetValue returns
                         // DBNull for a null value, and this becomes an empty attribute, not a
                         // missing one.
-                        carsHistoryClass.Add(new XAttribute("cars_id", dr.GetValue(0)));
+                        carsHistoryElement.Add(new XAttribute("cars_id", dr.GetValue(0)));
                         if (!dr.IsDBNull(1))
                         {
-                            carsHistoryClass.Add(new XAttribute("regno", dr.GetValue(1)));
+                            carsHistoryElement.Add(new XAttribute("regno", dr.GetValue(1)));
                         }
                         if (!dr.IsDBNull(2))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_model", dr.GetValue(2)));
+                            carsHistoryElement.Add(new XAttribute("car_model", dr.GetValue(2)));
                         }
                         if (!dr.IsDBNull(3))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_color_str", dr.GetValue(3)));
+                            carsHistoryElement.Add(new XAttribute("car_color_str", dr.GetValue(3)));
                         }
                         if (!dr.IsDBNull(4))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_year", dr.GetValue(4)));
+                            carsHistoryElement.Add(new XAttribute("car_year", dr.GetValue(4)));
                         }
                         if (!dr.IsDBNull(5))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_owner_str", dr.GetValue(5)));
+                            carsHistoryElement.Add(new XAttribute("car_owner_str", dr.GetValue(5)));
                         }
 
                         // The photo is binary, so it is stored as Base64 to be valid attribute
@@ -112,59 +112,59 @@ namespace VersionConverter.Converters.Audit
                         // written as "AQID".
                         if (!dr.IsDBNull(6))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_photo", Convert.ToBase64String((byte[])dr.GetOracleBinary(6))));
+                            carsHistoryElement.Add(new XAttribute("car_photo", Convert.ToBase64String((byte[])dr.GetOracleBinary(6))));
                         }
                         if (!dr.IsDBNull(7))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_type_str", dr.GetValue(7)));
+                            carsHistoryElement.Add(new XAttribute("car_type_str", dr.GetValue(7)));
                         }
                         if (!dr.IsDBNull(8))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_weight", dr.GetValue(8)));
+                            carsHistoryElement.Add(new XAttribute("car_weight", dr.GetValue(8)));
                         }
                         if (!dr.IsDBNull(9))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_volume", dr.GetValue(9)));
+                            carsHistoryElement.Add(new XAttribute("car_volume", dr.GetValue(9)));
                         }
                         if (!dr.IsDBNull(10))
                         {
-                            carsHistoryClass.Add(new XAttribute("car_description", dr.GetValue(10)));
+                            carsHistoryElement.Add(new XAttribute("car_description", dr.GetValue(10)));
                         }
                         // The date columns go through GetNullableValue, as in the other
                         // converters, presumably so dates are formatted the same way there.
                         if (!dr.IsDBNull(11))
                         {
-                            carsHistoryClass.Add(new XAttribute("ver_startdate", dr.GetNullableValue(11)));
+                            carsHistoryElement.Add(new XAttribute("ver_startdate", dr.GetNullableValue(11)));
                         }
                         if (!dr.IsDBNull(12))
                         {
-                            carsHistoryClass.Add(new XAttribute("ver_enddate", dr.GetNullableValue(12)));
+                            carsHistoryElement.Add(new XAttribute("ver_enddate", dr.GetNullableValue(12)));
                         }
                         if (!dr.IsDBNull(13))
                         {
-                            carsHistoryClass.Add(new XAttribute("rec_version", dr.GetValue(13)));
+                            carsHistoryElement.Add(new XAttribute("rec_version", dr.GetValue(13)));
                         }
                         if (!dr.IsDBNull(14))
                         {
-                            carsHistoryClass.Add(new XAttribute("operno", dr.GetValue(14)));
+                            carsHistoryElement.Add(new XAttribute("operno", dr.GetValue(14)));
                         }
                         if (!dr.IsDBNull(15))
                         {
-                            carsHistoryClass.Add(new XAttribute("opertype", dr.GetValue(15)));
+                            carsHistoryElement.Add(new XAttribute("opertype", dr.GetValue(15)));
                         }
                         if (!dr.IsDBNull(16))
                         {
-                            carsHistoryClass.Add(new XAttribute("operation_mode", dr.GetValue(16)));
+                            carsHistoryElement.Add(new XAttribute("operation_mode", dr.GetValue(16)));
                         }
                         if (!dr.IsDBNull(17))
                         {
-                            carsHistoryClass.Add(new XAttribute("oper_ip_address", dr.GetValue(17)));
+                            carsHistoryElement.Add(new XAttribute("oper_ip_address", dr.GetValue(17)));
                         }
                         if (!dr.IsDBNull(18))
                         {
-                            carsHistoryClass.Add(new XAttribute("create_date", dr.GetNullableValue(18)));
+                            carsHistoryElement.Add(new XAttribute("create_date", dr.GetNullableValue(18)));
                         }
-                        carsHistoryClass.Add(new XAttribute("car_status", dr.GetValue(19)));
+                        carsHistoryElement.Add(new XAttribute("car_status", dr.GetValue(19)));
                     }
                 }
             }

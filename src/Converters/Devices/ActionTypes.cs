@@ -60,12 +60,12 @@ namespace VersionConverter.Converters.Devices
                 if(!reader.Name.Equals("action_types"))
                     continue;
                 
-                var rootElement = XElement.Load(reader.ReadSubtree());
+                var rowElement = XElement.Load(reader.ReadSubtree());
 
-                ConversionEntity.Insert(context.Connection, rootElement);
+                ConversionEntity.Insert(context.Connection, rowElement);
 
                 // Tracks the highest imported id so that the added actions get ids above it.
-                int id = XelementHelper.GetInt(rootElement, "action_type_id");
+                int id = XelementHelper.GetInt(rowElement, "action_type_id");
                 if (id > maxId)
                     maxId = id;
             }

@@ -68,8 +68,8 @@ namespace VersionConverter.Converters.Devices
 
 			// The element is added to the tree before its value is set, and it carries the value
 			// assigned below when the file is saved.
-			var sq = new XElement(SeqValueElementName);
-			entity.Add(sq);
+			var seqElement = new XElement(SeqValueElementName);
+			entity.Add(seqElement);
 			// Reading nextval moves the Oracle sequence forward by one on every export. The value
 			// that is saved is therefore larger than any id handed out before it.
 			using (var command = new OracleCommand("SELECT sq_alarm_reason.nextval FROM dual", connection))
@@ -77,7 +77,7 @@ namespace VersionConverter.Converters.Devices
 				// ExecuteScalar returns the single NUMBER column; ToString gives its text, for
 				// example "42", which is later passed as the next PostgreSQL value.
 				var result = command.ExecuteScalar();
-				sq.Value = result.ToString();
+				seqElement.Value = result.ToString();
 			}
 
 			// Сохранение корневого элемента
@@ -93,29 +93,27 @@ namespace VersionConverter.Converters.Devices
 			// sequence element stops the import after the rows have already been inserted.
 			context.LogStartOperation($"Импорт: {HumanReadableName}", Logger.OperationProgressType.Undefined);
 
-			// The same connection is used below to set the sequence.
-			var pg = context.Connection;
 			// Удаление всех записей из таблицы
 			ConversionEntity.Clear(context.Connection);
 			
 			// Чтение корневого элемента
-			var entity = context.LoadEntity(EntityName).Elements().ToList();
+			var mainElements = context.LoadEntity(EntityName).Elements().ToList();
 
 			// Преобразование данных из формата xml и импортирования их в БД
-			ConversionEntity.Insert(context.Connection, entity.Where(x => x.Name == ConversionEntityName));
+			ConversionEntity.Insert(context.Connection, mainElements.Where(x => x.Name == ConversionEntityName));
 
 			// последовательность для RXT-411
-			var xElement = entity.FirstOrDefault(x => x.Name == SeqValueElementName);
+			var seqElement = mainElements.FirstOrDefault(x => x.Name == SeqValueElementName);
 			// A missing sequence element is treated as an error instead of leaving the PostgreSQL
 			// sequence at its old value.
-			if (xElement == null)
+			if (seqElement == null)
 			{
 				throw new AriesException(ErrorCode.WrongFormatError);
 			}
 
 			// This sets the PostgreSQL serial sequence that belongs to alarm_reason_id to the
 			// exported Oracle value, so that new rows continue after the moved ids.
-			PostgresDb.SetSequenceValue(pg, "driver.alarm_reasons_alarm_reason_id_seq", xElement.Value);
+			PostgresDb.SetSequenceValue(context.Connection, "driver.alarm_reasons_alarm_reason_id_seq", seqElement.Value);
 		}
 	}
 }

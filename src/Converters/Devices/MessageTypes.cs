@@ -69,13 +69,13 @@ namespace VersionConverter.Converters.Devices
                 if(!reader.Name.Equals("message_types"))
                     continue;
                 
-                var rootElement = XElement.Load(reader.ReadSubtree());
+                var rowElement = XElement.Load(reader.ReadSubtree());
 
-                ConversionEntity.Insert(context.Connection, rootElement);
+                ConversionEntity.Insert(context.Connection, rowElement);
 
                 // maxId starts at 0, so with an empty export the added types get ids 1, 2, 3 and
                 // so on.
-                int id = XelementHelper.GetInt(rootElement, "message_type_id");
+                int id = XelementHelper.GetInt(rowElement, "message_type_id");
                 if (id > maxId)
                     maxId = id;
             }

@@ -8,7 +8,7 @@ using VersionConverter.Tools;
 
 namespace VersionConverter.Converters.Opers
 {
-    using NpgsqlTypes = global::NpgsqlTypes.NpgsqlDbType;
+    using NpgsqlDbType = global::NpgsqlTypes.NpgsqlDbType;
 
     /// <summary>
     /// Операторы
@@ -46,14 +46,14 @@ namespace VersionConverter.Converters.Opers
             "operator.operators",
             new System.Collections.Generic.List<ConversionEntity.Field>
             {
-                new ConversionEntity.Field("operator_id", "OPERNO", NpgsqlTypes.Integer),
-                new ConversionEntity.Field("operator_role_id", "PROFILENAME", NpgsqlTypes.Integer),
-                new ConversionEntity.Field("name", "OPERNAME", NpgsqlTypes.Varchar),
-                new ConversionEntity.Field("password", "PWD", NpgsqlTypes.Varchar),
-                new ConversionEntity.Field("person_id", "PERSONID", NpgsqlTypes.Integer),
-                new ConversionEntity.Field("is_active", "ISACTIVE", NpgsqlTypes.Boolean),
-                new ConversionEntity.Field("can_confirm_request", "CANCONFIRMREQUESTS", NpgsqlTypes.Boolean),
-                new ConversionEntity.Field("is_ldap_user", "ISLDAPUSER", NpgsqlTypes.Boolean)
+                new ConversionEntity.Field("operator_id", "OPERNO", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("operator_role_id", "PROFILENAME", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("name", "OPERNAME", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("password", "PWD", NpgsqlDbType.Varchar),
+                new ConversionEntity.Field("person_id", "PERSONID", NpgsqlDbType.Integer),
+                new ConversionEntity.Field("is_active", "ISACTIVE", NpgsqlDbType.Boolean),
+                new ConversionEntity.Field("can_confirm_request", "CANCONFIRMREQUESTS", NpgsqlDbType.Boolean),
+                new ConversionEntity.Field("is_ldap_user", "ISLDAPUSER", NpgsqlDbType.Boolean)
             });
 
         ///<summary>Экспорт справочника</summary>
@@ -134,10 +134,10 @@ VALUES
 
             using (var command = new NpgsqlCommand(sql, connection) { CommandType = CommandType.Text })
             {
-                command.Parameters.AddWithValue("pOperatorId", NpgsqlTypes.Integer, operatorId);
-                command.Parameters.AddWithValue("pOperatorRoleId", NpgsqlTypes.Integer, roleId);
-                command.Parameters.AddWithValue("pName", NpgsqlTypes.Varchar, name);
-                command.Parameters.AddWithValue("pPassword", NpgsqlTypes.Varchar, password);
+                command.Parameters.AddWithValue("pOperatorId", NpgsqlDbType.Integer, operatorId);
+                command.Parameters.AddWithValue("pOperatorRoleId", NpgsqlDbType.Integer, roleId);
+                command.Parameters.AddWithValue("pName", NpgsqlDbType.Varchar, name);
+                command.Parameters.AddWithValue("pPassword", NpgsqlDbType.Varchar, password);
 
                 command.ExecuteNonQuery();
             }

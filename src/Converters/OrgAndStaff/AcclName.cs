@@ -67,11 +67,11 @@ namespace VersionConverter.Converters.OrgAndStaff
             ConversionEntity.Clear(connection);
             // The list is materialised so that it can be filtered twice without reloading the
             // file.
-            var root = context.LoadEntity(EntityName).Elements().ToList();
+            var mainElements = context.LoadEntity(EntityName).Elements().ToList();
             //  Загружаем данные с.
-            ConversionEntity.Insert(connection, root.Where(x => x.Name == ConversionEntityName));
+            ConversionEntity.Insert(connection, mainElements.Where(x => x.Name == ConversionEntityName));
             //  Загружаем значение последовательности.
-            var seqElement = root.FirstOrDefault(x => x.Name == SeqValueElementName);
+            var seqElement = mainElements.FirstOrDefault(x => x.Name == SeqValueElementName);
             // A file without the sequence element is rejected. By then the rows have already been
             // inserted, so the table is left filled but the sequence is not set.
             if (seqElement == null)

@@ -145,11 +145,11 @@ namespace VersionConverter.Converters.OrgAndStaff
             ConversionEntity.Clear(connection);
             // The elements are materialised into a list because they are read twice: once for the
             // rows and once for the sequence.
-            var root = context.LoadEntity(EntityName).Elements().ToList();
+            var mainElements = context.LoadEntity(EntityName).Elements().ToList();
             //  Загружаем данные с.
-            ConversionEntity.Insert(connection, root.Where(x => x.Name == ConversionEntityName));
+            ConversionEntity.Insert(connection, mainElements.Where(x => x.Name == ConversionEntityName));
             //  Загружаем значение последовательности.
-            var seqElement = root.FirstOrDefault(x => x.Name == SeqValueElementName);
+            var seqElement = mainElements.FirstOrDefault(x => x.Name == SeqValueElementName);
             // The file must contain the sequence element. Without it, import stops after the rows
             // are already inserted.
             if (seqElement == null)

@@ -96,65 +96,65 @@ namespace VersionConverter.Converters.OrgAndStaff
                 {
                     while (rd.Read())
                     {
-                        var xGroup = new XElement(ConversionEntityName);
-                        xmlEntities.Add(xGroup);
+                        var xPass = new XElement(ConversionEntityName);
+                        xmlEntities.Add(xPass);
 
                         // Attribute positions must follow the SELECT column order. Inserting a
                         // column in the query shifts every index after it.
-                        xGroup.Add(new XAttribute("passid", rd.GetValue(0)));
-                        xGroup.Add(new XAttribute("accesslevel", rd.GetValue(1)));
-                        xGroup.Add(new XAttribute("passkindid", rd.GetNullableValue(2)));
-                        xGroup.Add(new XAttribute("cardid", rd.GetValue(3)));
-                        xGroup.Add(new XAttribute("personid", rd.GetValue(4)));
+                        xPass.Add(new XAttribute("passid", rd.GetValue(0)));
+                        xPass.Add(new XAttribute("accesslevel", rd.GetValue(1)));
+                        xPass.Add(new XAttribute("passkindid", rd.GetNullableValue(2)));
+                        xPass.Add(new XAttribute("cardid", rd.GetValue(3)));
+                        xPass.Add(new XAttribute("personid", rd.GetValue(4)));
                         // A null pincode goes through GetNullableValue. Empty-string pincodes that
                         // reach the new database are nulled at the end of Import.
-                        xGroup.Add(new XAttribute("pincode", rd.GetNullableValue(5)));
-                        xGroup.Add(new XAttribute("cardstatus", rd.GetValue(6)));
-                        xGroup.Add(new XAttribute("createdate", rd.GetNullableValue(7)));
-                        xGroup.Add(new XAttribute("alterdate", rd.GetNullableValue(8)));
-                        xGroup.Add(new XAttribute("operno", rd.GetNullableValue(9)));
-                        xGroup.Add(new XAttribute("acceptperson", rd.GetNullableValue(10)));
-                        xGroup.Add(new XAttribute("startdate", rd.GetNullableValue(11)));
-                        xGroup.Add(new XAttribute("enddate", rd.GetNullableValue(12)));
-                        xGroup.Add(new XAttribute("visitgoalid", rd.GetNullableValue(13)));
-                        xGroup.Add(new XAttribute("confirmperson", rd.GetNullableValue(14)));
-                        xGroup.Add(new XAttribute("returnreasonid", rd.GetNullableValue(15)));
-                        xGroup.Add(new XAttribute("noapb", rd.GetNullableValue(16)));
-                        xGroup.Add(new XAttribute("acceptdepid", rd.GetNullableValue(17)));
-                        xGroup.Add(new XAttribute("acceptorgid", rd.GetNullableValue(18)));
-                        xGroup.Add(new XAttribute("starttime", rd.GetNullableValue(19)));
-                        xGroup.Add(new XAttribute("endtime", rd.GetNullableValue(20)));
-                        xGroup.Add(new XAttribute("returndate", rd.GetNullableValue(21)));
-                        xGroup.Add(new XAttribute("passtype", rd.GetNullableValue(22)));
-                        xGroup.Add(new XAttribute("corp_code", rd.GetNullableValue(23)));
-                        xGroup.Add(new XAttribute("blockedid", rd.GetNullableValue(24)));
-                        xGroup.Add(new XAttribute("blockeddate", rd.GetNullableValue(25)));
-                        xGroup.Add(new XAttribute("unblockeddate", rd.GetNullableValue(26)));
-                        xGroup.Add(new XAttribute("passformid", rd.GetNullableValue(27)));
-                        xGroup.Add(new XAttribute("is_mat", rd.GetNullableValue(28)));
-                        xGroup.Add(new XAttribute("ps_comment", rd.GetNullableValue(29)));
-                        xGroup.Add(new XAttribute("ver_startdate", rd.GetNullableValue(30))); 
-                        xGroup.Add(new XAttribute("rec_version", rd.GetNullableValue(31))); 
-                        xGroup.Add(new XAttribute("operation_mode", rd.GetNullableValue(32)));
-                        xGroup.Add(new XAttribute("print_count", rd.GetNullableValue(33)));
-                        xGroup.Add(new XAttribute("export_count", rd.GetNullableValue(34)));
-                        xGroup.Add(new XAttribute("oper_ip_address", rd.GetNullableValue(35)));
-                        xGroup.Add(new XAttribute("oper_host", rd.GetNullableValue(36)));
-                        xGroup.Add(new XAttribute("create_date", rd.GetNullableValue(37)));
-                        xGroup.Add(new XAttribute("pass_number", rd.GetNullableValue(38)));
-                        xGroup.Add(new XAttribute("pass_opsgroup_id", rd.GetNullableValue(39)));
-                        xGroup.Add(new XAttribute("pass_opsgroup_identification", rd.GetNullableValue(40)));
-                        xGroup.Add(new XAttribute("route_sdn", rd.GetNullableValue(41)));
-                        xGroup.Add(new XAttribute("cp_id", rd.GetNullableValue(42)));
-                        xGroup.Add(new XAttribute("activation_time", rd.GetNullableValue(43)));
+                        xPass.Add(new XAttribute("pincode", rd.GetNullableValue(5)));
+                        xPass.Add(new XAttribute("cardstatus", rd.GetValue(6)));
+                        xPass.Add(new XAttribute("createdate", rd.GetNullableValue(7)));
+                        xPass.Add(new XAttribute("alterdate", rd.GetNullableValue(8)));
+                        xPass.Add(new XAttribute("operno", rd.GetNullableValue(9)));
+                        xPass.Add(new XAttribute("acceptperson", rd.GetNullableValue(10)));
+                        xPass.Add(new XAttribute("startdate", rd.GetNullableValue(11)));
+                        xPass.Add(new XAttribute("enddate", rd.GetNullableValue(12)));
+                        xPass.Add(new XAttribute("visitgoalid", rd.GetNullableValue(13)));
+                        xPass.Add(new XAttribute("confirmperson", rd.GetNullableValue(14)));
+                        xPass.Add(new XAttribute("returnreasonid", rd.GetNullableValue(15)));
+                        xPass.Add(new XAttribute("noapb", rd.GetNullableValue(16)));
+                        xPass.Add(new XAttribute("acceptdepid", rd.GetNullableValue(17)));
+                        xPass.Add(new XAttribute("acceptorgid", rd.GetNullableValue(18)));
+                        xPass.Add(new XAttribute("starttime", rd.GetNullableValue(19)));
+                        xPass.Add(new XAttribute("endtime", rd.GetNullableValue(20)));
+                        xPass.Add(new XAttribute("returndate", rd.GetNullableValue(21)));
+                        xPass.Add(new XAttribute("passtype", rd.GetNullableValue(22)));
+                        xPass.Add(new XAttribute("corp_code", rd.GetNullableValue(23)));
+                        xPass.Add(new XAttribute("blockedid", rd.GetNullableValue(24)));
+                        xPass.Add(new XAttribute("blockeddate", rd.GetNullableValue(25)));
+                        xPass.Add(new XAttribute("unblockeddate", rd.GetNullableValue(26)));
+                        xPass.Add(new XAttribute("passformid", rd.GetNullableValue(27)));
+                        xPass.Add(new XAttribute("is_mat", rd.GetNullableValue(28)));
+                        xPass.Add(new XAttribute("ps_comment", rd.GetNullableValue(29)));
+                        xPass.Add(new XAttribute("ver_startdate", rd.GetNullableValue(30))); 
+                        xPass.Add(new XAttribute("rec_version", rd.GetNullableValue(31))); 
+                        xPass.Add(new XAttribute("operation_mode", rd.GetNullableValue(32)));
+                        xPass.Add(new XAttribute("print_count", rd.GetNullableValue(33)));
+                        xPass.Add(new XAttribute("export_count", rd.GetNullableValue(34)));
+                        xPass.Add(new XAttribute("oper_ip_address", rd.GetNullableValue(35)));
+                        xPass.Add(new XAttribute("oper_host", rd.GetNullableValue(36)));
+                        xPass.Add(new XAttribute("create_date", rd.GetNullableValue(37)));
+                        xPass.Add(new XAttribute("pass_number", rd.GetNullableValue(38)));
+                        xPass.Add(new XAttribute("pass_opsgroup_id", rd.GetNullableValue(39)));
+                        xPass.Add(new XAttribute("pass_opsgroup_identification", rd.GetNullableValue(40)));
+                        xPass.Add(new XAttribute("route_sdn", rd.GetNullableValue(41)));
+                        xPass.Add(new XAttribute("cp_id", rd.GetNullableValue(42)));
+                        xPass.Add(new XAttribute("activation_time", rd.GetNullableValue(43)));
                         // Import writes a replication row only when pass_uid is non-empty. For
                         // such rows owner_uid must also hold a valid Guid.
-                        xGroup.Add(new XAttribute("pass_uid", rd.GetNullableGuid(44)));
-                        xGroup.Add(new XAttribute("owner_uid", rd.GetNullableGuid(45)));
+                        xPass.Add(new XAttribute("pass_uid", rd.GetNullableGuid(44)));
+                        xPass.Add(new XAttribute("owner_uid", rd.GetNullableGuid(45)));
                         // version and version_properties are read with GetInt32, so a null in
                         // either column throws and stops the whole export.
-                        xGroup.Add(new XAttribute("version", rd.GetInt32(46)));
-                        xGroup.Add(new XAttribute("version_properties", rd.GetInt32(47)));
+                        xPass.Add(new XAttribute("version", rd.GetInt32(46)));
+                        xPass.Add(new XAttribute("version_properties", rd.GetInt32(47)));
                     }
                 }
             }
@@ -169,8 +169,8 @@ namespace VersionConverter.Converters.OrgAndStaff
             {
                 // nextval consumes a value from the Oracle sequence. Each export therefore
                 // advances it by one, and the exported value is above every id handed out so far.
-                object fieldValue = cmd.ExecuteScalar();
-                xSeqValue.Value = fieldValue.ToString();
+                object sequenceValue = cmd.ExecuteScalar();
+                xSeqValue.Value = sequenceValue.ToString();
             }
 
             context.SaveEntity(EntityName, xmlEntities);

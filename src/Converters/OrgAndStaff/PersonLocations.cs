@@ -68,16 +68,16 @@ namespace VersionConverter.Converters.OrgAndStaff
 						while (reader.Read())
 						{
 							// Экспорт полей.
-							var sortNum = 0;
+							var fieldIndex = 0;
 
 							// Начало сущности.
 							writer.WriteStartElement(ConversionEntityName);
 
-							writer.WriteAttributeString("pass_id", DbHelper.GetNullableValue(reader, sortNum++).ToString());
-							writer.WriteAttributeString("pass_point_device_id", DbHelper.GetNullableValue(reader, sortNum++).ToString());
-							writer.WriteAttributeString("pass_time", DbHelper.GetNullableValue(reader, sortNum++).ToString());
-							writer.WriteAttributeString("message_type_id", DbHelper.GetNullableValue(reader, sortNum++).ToString());
-							writer.WriteAttributeString("control_area_id", DbHelper.GetNullableValue(reader, sortNum++).ToString());
+							writer.WriteAttributeString("pass_id", DbHelper.GetNullableValue(reader, fieldIndex++).ToString());
+							writer.WriteAttributeString("pass_point_device_id", DbHelper.GetNullableValue(reader, fieldIndex++).ToString());
+							writer.WriteAttributeString("pass_time", DbHelper.GetNullableValue(reader, fieldIndex++).ToString());
+							writer.WriteAttributeString("message_type_id", DbHelper.GetNullableValue(reader, fieldIndex++).ToString());
+							writer.WriteAttributeString("control_area_id", DbHelper.GetNullableValue(reader, fieldIndex++).ToString());
 
 							// Конец сущности.
 							writer.WriteEndElement();

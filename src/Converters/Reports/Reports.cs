@@ -332,9 +332,9 @@ namespace VersionConverter.Converters.Reports
             const string query = "select nvl(max(rpt_id) + 1, 256) from rpt where rpt_id > 255";
             using (var cmd = new OracleCommand(query, context.Connection))
             {
-                object o = cmd.ExecuteScalar();
-                // An aggregate with nvl always returns one row, so o is not null here.
-                xElement.Value = o.ToString();
+                object nextRptId = cmd.ExecuteScalar();
+                // An aggregate with nvl always returns one row, so nextRptId is not null here.
+                xElement.Value = nextRptId.ToString();
             }
                 
             context.SaveEntity(EntityName, result);

@@ -78,10 +78,10 @@ namespace VersionConverter.Converters.Replication.Branch
 							var el = XElement.Load(reader.ReadSubtree());
 							pId.Value = el.GetInt("global_access_level_id");
 							pName.Value = el.GetString("name");
-							var linkedBranchId = el.GetString("linked_branch_access_level_id");
+							var linkedBranchAccessLevelId = el.GetString("linked_branch_access_level_id");
 							// An empty or missing linked id becomes NULL. Any other text must
 							// parse as an int, or import throws.
-							pLinkedId.Value = string.IsNullOrEmpty(linkedBranchId) ? DBNull.Value : (object)int.Parse(linkedBranchId);
+							pLinkedId.Value = string.IsNullOrEmpty(linkedBranchAccessLevelId) ? DBNull.Value : (object)int.Parse(linkedBranchAccessLevelId);
 							command.ExecuteNonQuery();
 
 							var guid = el.GetString("global_access_level_uid");
